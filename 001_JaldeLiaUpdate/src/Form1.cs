@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using JaldeLia.Update.Common;
 using JaldeLia.Update.Common.Download;
-using JaldeLia.Update.Common.Logger;
 using JaldeLia.Update.Models;
 using JaldeLia.Update.Models.Download;
 using JaldeLia.Update.Models.FileUpdate;

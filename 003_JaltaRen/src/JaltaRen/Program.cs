@@ -15,10 +15,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Text;
 
-using LibUsbDotNet;
-using LibUsbDotNet.Descriptors;
-using LibUsbDotNet.Info;
-using LibUsbDotNet.Main;
 
 namespace JaltaRen
 {

@@ -94,7 +94,7 @@ namespace JaltaRen
                             slide.Save();
                             System.Threading.Thread.Sleep(100);
                         }
-                        presentationDocument.SaveAs(fileOne);
+                        presentationDocument.SaveAs(fileOne).Dispose();
                     }
                     p.Dispose();
                 }

@@ -77,4 +77,20 @@ namespace PowerPoint
     {
         int SlideIndex { [DispId(0x7e2)] get; }
     }
+
+    [ComImport, Guid("91493450-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface Collection : IEnumerable
+    {
+        int Count { [DispId(11)] get; }
+    }
+
+    [ComImport, Guid("9149349D-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface Presentation : _Presentation
+    {
+    }
+
+    [ComImport, Guid("9149346A-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface Slide : _Slide
+    {
+    }
 }

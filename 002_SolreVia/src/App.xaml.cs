@@ -8,7 +8,6 @@ using SolreVia.Server;
 using System.Text;
 using SolreVia.Enum;
 using System.Windows.Media;
-using SolreVia.LineStyle;
 using Newtonsoft.Json;
 using SensorsAnalyticsYN;
 using System.IO;

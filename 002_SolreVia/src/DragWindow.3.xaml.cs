@@ -20,14 +20,9 @@ using System.Collections;
 using SolreVia.UserControls;
 using SolreVia.Common;
 using SolreVia.Enum;
-using SolreVia.PPTControl;
-using SolreVia.WThump;
-using SolreVia.WDocument;
-using SolreVia.SwitchsControl;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using SolreVia.Server;
-using SolreVia.ZalroTia;
 namespace SolreVia
 {
     public partial class DragWindow : Window

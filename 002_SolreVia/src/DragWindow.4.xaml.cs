@@ -1,4 +1,3 @@
-using MicroLecturerDesignTool;
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -14,27 +13,12 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Media.Imaging;
 using System.Xml;
-using SolreVia.Model.User;
 using System.Text.RegularExpressions;
-using SolreVia.Model.OCR;
 using Newtonsoft.Json;
-using SolreVia.Enum.OCR;
 using System.Drawing;
 using System.Timers;
-using SolreVia.Utils;
-using SolreVia.Common.BaiduOCR;
-using SensorsAnalyticsLibrary;
-using SolreVia.Common.JsonHelper;
 using SolreVia.UserControls;
-using SolreVia.Enum.Shared;
-using SolreVia.Model.SourceMaterialList;
 using SolreVia.CustomControls;
-using SolreVia.Model.PaperQuestions;
-using SolreVia.Model.PaperResult;
-using WebEyeTrack.Common;
-using SolreVia.Common.school;
-using SolreVia.Enum.Zuoye;
-using DirectX.Capture;
 
 namespace SolreVia
 {

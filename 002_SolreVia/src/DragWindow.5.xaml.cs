@@ -1,5 +1,3 @@
-using CroppingImageLibrary;
-using CroppingImageLibrary.Threads;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -290,7 +290,6 @@ namespace SolreVia
             Dispatcher.BeginInvoke(new Action(ClosePanel));
         }
 
-       object timerObject = new object();
 
         /// <summary>
         /// 关闭弹出控件

@@ -4,14 +4,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using SolreVia.CustomControls;
-using SolreVia.Datamanager;
 using SolreVia.Common;
-using SolreVia.Interface;
 using SolreVia.Model;
 using ImageFileExtension = SolreVia.Common.ImageFileExtension;
 using DesignItem = SolreVia.CustomControls.DesignItem;
 using RotateAdorner = SolreVia.CustomControls.RotateAdorner;
-using SolreVia.ViewService;
 using System.Windows.Ink;
 using SolreVia.Enum;
 

@@ -1,4 +1,3 @@
-using NAudio.Wave;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,19 +26,8 @@ using Cursors = System.Windows.Input.Cursors;
 using TabletDevice = System.Windows.Input.TabletDevice;
 using System.Windows.Threading;
 using SolreVia.Model;
-using System.Windows.Contextmenu;
-using SolreVia.Record;
-using SolreVia.Files;
-using SolreVia.Model.Mode;
-using SolreVia.Tool;
-using SolreVia.Record.Frontcover;
-using MicroLecturer.Common;
 using StrokeCollection = System.Windows.Ink.StrokeCollection;
-using SolreVia.Tool.CtrlCapture;
-using WindowsControll;
-using SolreVia.Tool.VideoCapture;
 using System.Windows.Interop;
-using SolreVia.Files.Image;
 
 namespace SolreVia
 {

@@ -22,6 +22,8 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Resources;
 using System.Windows.Threading;
+using JaldeLia.Update.Common.Download;
+using JaldeLia.Update.Models;
 using SolreVia.Common;
 using SolreVia.Server;
 
@@ -1088,7 +1090,7 @@ namespace SolreVia
                     {
                         resultObject = JsonConvert.DeserializeObject<UpdateInfo>(updateInfoResult);
                     }
-                    if (resultObject != null && resultObject.UpdateStatus == UpdateStatus.NoError && resultObject.VersionInfo != null && resultObject.VersionInfo.ShowVersion != UpdateConfigInfo.Instance.ShowVersion)
+                    if (resultObject != null && resultObject.UpdateStatus == JaldeLia.Update.Models.UpdateStatus.Success && resultObject.VersionInfo != null && resultObject.VersionInfo.ShowVersion != UpdateConfigInfo.Instance.ShowVersion)
                     {
                         string updateEXEPath = Path.Combine(ApplicationHelper.GetCurrentAppPath(), "Update.exe");
                         if (!File.Exists(updateEXEPath))

@@ -287,6 +287,8 @@ namespace SolreVia.Enum
         UploadFileOpenError,
         DownloadTimeError,
         DownloadPartError,
+        UploadOK, //上传成功，服务端已保存
+        UploadNo, //上传未成功
         TaskDelete = 100,  //删除文件任务的task
         Normal = 200      //正常文件非上传中和下载中
     }

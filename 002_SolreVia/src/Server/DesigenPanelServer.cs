@@ -16,9 +16,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using SolreVia.Common;
-using SolreVia.Controls;
-using SolreVia.Server.Models;
-using SolreVia.Server.Models.PPTDLL;
 
 namespace SolreVia.Server
 {

@@ -14,6 +14,22 @@ namespace SolreVia.Server
     public class GraphicsTabletCheckServer
     {        
         public Action<uint> M_Action_Progress;
+        /// <summary>
+        /// 数位板SDK回调的消息号（CallbackResult_Fun 转发的 0、1、4~9；2、3 为设备插入、拔出，不转发）
+        /// </summary>
+        public enum SdkReturnResult : uint
+        {
+            sucess = 0,
+            registerCallbackFail = 1,
+            noDevice = 2,
+            lostDevice = 3,
+            reportRate = 4,
+            eraserStateClean = 5,
+            isNotElnoVan = 6,
+            cursorStateChange = 7,
+            penBtnDown = 8,
+            eraserBtnDown = 9
+        }
 
         /// <summary>
         /// Runs once, before the first use of the class. Constant.dllLoadSuccess is set only on the

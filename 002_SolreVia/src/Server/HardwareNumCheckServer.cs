@@ -53,9 +53,9 @@ namespace SolreVia.Server
 
             try
             {
-                ComDevice.StopBits = (StopBits)Enum.Parse(typeof(StopBits), stopBits);
-                ComDevice.Parity = (Parity)Enum.Parse(typeof(Parity), parity);
-                ComDevice.Handshake = (Handshake)Enum.Parse(typeof(Handshake), handshake);
+                ComDevice.StopBits = (StopBits)System.Enum.Parse(typeof(StopBits), stopBits);
+                ComDevice.Parity = (Parity)System.Enum.Parse(typeof(Parity), parity);
+                ComDevice.Handshake = (Handshake)System.Enum.Parse(typeof(Handshake), handshake);
                 ComDevice.WriteTimeout = 1000;
                 LogHelper.Info("正在打开串口");
                 ComDevice.Open();

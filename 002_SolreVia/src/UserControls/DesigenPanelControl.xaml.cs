@@ -9,23 +9,16 @@
  * fields, set by tip events and by the first button point, to decide which button events reach
  * M_Action_StylusButtonDown and M_Action_StylusButtonUp.
  */
-using AipSdk.ocr;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using Hardcodet.Wpf.TaskbarNotification;
 using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using OpenXmlPowerTools;
-using OpenXmlPowerTools.HtmlToWml;
-using PdfConvertMgr;
-using PptConvertMgr;
-using SensorsAnalyticsYNDotNet.SensorsAnalyticsSDK;
 using System;
 using System.Drawing;
 using System.Linq;
 using System.Management;
-using System.Qr;
 using System.Web;
 using System.Windows;
 using System.Windows.Controls;
@@ -34,18 +27,8 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Xml.Linq;
-using UTBCourseDataBaseService;
 using WinForm = System.Windows.Forms;
 using SolreVia.CustomControls;
-using SolreVia.Functions;
-using SolreVia.Functions.AudioOCRClass;
-using SolreVia.Functions.Baidu_Ocr;
-using SolreVia.Functions.CourseWares;
-using SolreVia.Functions.CrossData;
-using SolreVia.Functions.OCR;
-using SolreVia.Functions.Painters;
-using SolreVia.Functions.VersionUpdate;
-using SolreVia.Windows;
 
 namespace SolreVia.UserControls
 {

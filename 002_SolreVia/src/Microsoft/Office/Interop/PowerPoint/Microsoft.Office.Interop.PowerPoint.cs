@@ -329,4 +329,126 @@ namespace PowerPoint
 	#endregion
 
 }
+namespace Microsoft.Office.Interop.PowerPoint
+{
+    [ComImport, Guid("91493441-5A91-11CF-8700-00AA0060263B"), ClassInterface(ClassInterfaceType.None)]
+    public class ApplicationClass
+    {
+    }
+
+    [ComImport, Guid("91493442-5A91-11CF-8700-00AA0060263B"), CoClass(typeof(ApplicationClass)), TypeIdentifier]
+    public interface Application : _Application
+    {
+    }
+
+    [ComImport, Guid("9149349D-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface Presentation : _Presentation
+    {
+    }
+
+    [ComImport, Guid("9149346A-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface Slide : _Slide
+    {
+    }
+
+    [ComImport, Guid("9149346C-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface Master : _Master
+    {
+    }
+
+    [ComImport, Guid("91493450-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface Collection : System.Collections.IEnumerable
+    {
+    }
+
+    [ComImport, Guid("914934F3-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface CustomLayout
+    {
+    }
+
+    [TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpSlideLayout")]
+    public enum PpSlideLayout
+    {
+        ppLayoutText = 2
+    }
+
+    [TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "Microsoft.Office.Interop.PowerPoint.PpSaveAsFileType")]
+    public enum PpSaveAsFileType
+    {
+        ppSaveAsDefault = 11
+    }
+
+    [ComImport, Guid("914934F2-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface CustomLayouts : Collection, System.Collections.IEnumerable
+    {
+        CustomLayout this[[In, MarshalAs(UnmanagedType.Struct)] object Index] { [DispId(0)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+    }
+}
+namespace PowerPoint
+{
+    [ComImport, Guid("91493441-5A91-11CF-8700-00AA0060263B"), ClassInterface(ClassInterfaceType.None)]
+    public class ApplicationClass
+    {
+    }
+
+    [ComImport, Guid("91493442-5A91-11CF-8700-00AA0060263B"), CoClass(typeof(ApplicationClass)), TypeIdentifier]
+    public interface Application : _Application
+    {
+    }
+
+    [ComImport, Guid("9149349D-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface Presentation : _Presentation
+    {
+    }
+
+    [ComImport, Guid("9149346A-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface Slide : _Slide
+    {
+    }
+
+    [ComImport, Guid("9149346C-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface Master : _Master
+    {
+    }
+
+    [ComImport, Guid("91493450-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface Collection : System.Collections.IEnumerable
+    {
+    }
+
+    [ComImport, Guid("914934F3-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface CustomLayout
+    {
+    }
+
+    [TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "PowerPoint.PpSlideLayout")]
+    public enum PpSlideLayout
+    {
+        ppLayoutText = 2
+    }
+
+    [TypeIdentifier("91493440-5a91-11cf-8700-00aa0060263b", "PowerPoint.PpSaveAsFileType")]
+    public enum PpSaveAsFileType
+    {
+        ppSaveAsDefault = 11
+    }
+
+    [ComImport, Guid("91493469-5A91-11CF-8700-00AA0060263B"), TypeIdentifier]
+    public interface Slides : Collection, System.Collections.IEnumerable
+    {
+        Slide this[[In, MarshalAs(UnmanagedType.Struct)] object Index] { [DispId(0)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+    }
+}
+namespace Microsoft.Office.Core
+{
+    [TypeIdentifier("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoTriState")]
+    public enum MsoTriState
+    {
+        msoTrue = -1,
+        msoFalse = 0,
+        msoCTrue = 1,
+        msoTriStateToggle = -3,
+        msoTriStateMixed = -2,
+    }
+}
 #pragma warning restore 1591

@@ -19,7 +19,6 @@ namespace SolreVia.Common
     /// </summary>
     public enum MicroLecturerRecordMessageID
     {
-        RecordResult_noRecord = 0,
         RecordResult_isRecording = 1,
         RecordResult_stopRecord = 2
     }

@@ -292,4 +292,14 @@ namespace SolreVia.Enum
         TaskDelete = 100,  //删除文件任务的task
         Normal = 200      //正常文件非上传中和下载中
     }
+    /// <summary>
+    /// 云盘文件的资源类型（FileHelper.GetFileType 的值；9 为课件）
+    /// </summary>
+    public enum resource_type
+    {
+        视频文件 = 3,
+        图像文件 = 4,
+        音频文件 = 5,
+        文本文件 = 9
+    }
 }

@@ -26,6 +26,8 @@ using JaldeLia.Update.Common.Download;
 using JaldeLia.Update.Models;
 using SolreVia.Common;
 using SolreVia.Server;
+using SolreVia.PPTControlListener;
+using System.Net;
 
 namespace SolreVia
 {
@@ -80,8 +82,15 @@ namespace SolreVia
                 DogCheck();
                 USBBoardCheck();
                 SerialPortCheck();
+                RegisterCallback();
                 CheckNet();
                 InitServer();
+                TrayIcon();
+                Constant.timerServer = new TimerServer();
+                Constant.timerServer.M_Action_Progress = isOk => { };
+                Constant.timerServer.TimerAction();
+                Constant.msc = new MicroServerCore(IPAddress.Loopback, 4445);
+                Constant.msc.M_Action_Progress = command => new SendMsgToPPTControlServer().SendMsgToPPTControl(command);
                 _timer = new DispatcherTimer();
                 _timer.Interval = new TimeSpan(0, 0, 2);
                 _timer.Tick += Timer_Tick;
@@ -420,7 +429,7 @@ namespace SolreVia
                 if (!string.IsNullOrEmpty(num))
                 {
                     Constant.hasSeltaRa = true;
-                    Constant.SeltaRaNum = num;
+                    Constant.hardwareNum = num;
                     OperateIniFile.WriteIniData("HardCheck", "Status", true.ToString(), Constant.iniFile);
                 }
                 if (ComDevice.IsOpen)

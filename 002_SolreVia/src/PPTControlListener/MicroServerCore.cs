@@ -69,7 +69,7 @@ namespace SolreVia.PPTControlListener
         {
             StringBuilder sb = new StringBuilder();
 
-            string val = req.Url.Replace("http://127.0.0.1:4445//", "");
+            string val = req.Url.Replace("http://127.0.0.1:4445//", "").TrimStart('/');
             val = HttpUtility.UrlDecode(val);
 
             if (M_Action_Progress != null)

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using System.Windows;
 using SolreVia.Common;
@@ -8,7 +9,7 @@ namespace SolreVia.Server
 {
     /// <summary>
     /// 检查录课程序的登录：录课程序把登录的用户写在 Constant.iniFile 的 [UserLogin]（本程序启动、退出和注销时清空）。
-    /// 登录的用户变化时更新 Constant.userList，并通知板书和主窗口。
+    /// 登录的用户变化时更新 Constant.userList 和手机推送资源的目录，并通知板书和主窗口。
     /// </summary>
     public class CheckLoginServer
     {
@@ -48,6 +49,8 @@ namespace SolreVia.Server
                             UserOccupationType = occupation
                         };
                         Constant.userList.Add(user);
+                        Constant.webcatUserPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ElleTia", "MicroLecturer", "WhitePanelInk", uid);
+                        Directory.CreateDirectory(Constant.webcatUserPath);
                         if (M_Action_GetWebCatUser != null)
                         {
                             M_Action_GetWebCatUser(user);

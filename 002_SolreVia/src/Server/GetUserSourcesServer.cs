@@ -119,6 +119,10 @@ namespace SolreVia.Server
                                                              }
                                                          }
                                                      }
+                                                     if (!flag)
+                                                     {
+                                                         File.Delete(path);
+                                                     }
                                                  }
                                                  //更新下载资源状态
                                                  LogHelper.Info("更新资源ID" + s.id + "的downLoadStatus状态为1");

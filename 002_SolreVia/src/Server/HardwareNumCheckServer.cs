@@ -30,7 +30,10 @@ namespace SolreVia.Server
                     if (!ComDevice.IsOpen)
                     {
                         Open(ComDevice, portName, Constant.BaudRate, Constant.DataBits, Constant.StopBits, Constant.Parity, Constant.Handshaking); //打开串口
-                        M_Action_Progress(true);
+                        if (ComDevice.IsOpen)
+                        {
+                            M_Action_Progress(true);
+                        }
                     }
                 }
                 catch

@@ -371,7 +371,7 @@ namespace SolreVia.Server
                     string strAppDirPath = string.Empty;
                     string strAppIniPath = string.Empty;
                     string strRecordPath = string.Empty;
-                    strAppDirPath = string.Format(@"{0}\YNSoft\MicroLecturer\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
+                    strAppDirPath = string.Format(@"{0}\ElleTia\MicroLecturer\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
                     if (Directory.Exists(strAppDirPath))
                     {
                         //小蛙配置文件相对路径
@@ -453,7 +453,7 @@ namespace SolreVia.Server
             //配置文件目录
             string strAppDirPath = string.Empty;
             string strAppIniPath = string.Empty;
-            strAppDirPath = string.Format(@"{0}\YNSoft\MicroLecturer\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
+            strAppDirPath = string.Format(@"{0}\ElleTia\MicroLecturer\", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
             if (Directory.Exists(strAppDirPath))
             {
                 //小蛙配置文件相对路径

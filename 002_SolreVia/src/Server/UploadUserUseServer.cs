@@ -20,9 +20,9 @@ namespace SolreVia.Server
         {
             t1 = new Thread(() =>
             {
-                string url = "http://10.6.10.75:9090";
+                string url = Constant.RedirectUrl;
                 string url2 = "comms/microLecturer/updateUserIntegral";
-                string url3 = url + "/" + url2 + "?type=" + type + " &userId=" + Constant.Login_UserList[0].UserId + "&hasHardware=" + Constant.hardwareNum;
+                string url3 = url + "/" + url2 + "?type=" + type + "&userId=" + Constant.Login_UserList[0].UserId + "&hasHardware=" + Constant.hardwareNum;
                 if (url3 != "")
                 {
                     ServiceHelper.GetjsonModel<UserLogPostResult>(ServiceHelper.GetJson(url3));

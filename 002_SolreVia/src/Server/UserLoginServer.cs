@@ -50,7 +50,7 @@ namespace SolreVia.Server
                             }
                             //获取用户机构
                             string orgUrlStr = Constant.RedirectUrl;
-                            string orgUrlStr2 = "/comms/zbktHardware/userOrgInfo";
+                            string orgUrlStr2 = "comms/zbktHardware/userOrgInfo";
                             string orgUrlStr3 = orgUrlStr + "/" + orgUrlStr2 + "?userId=" + web.UserId;
                             string orgUrlStr4 = ServiceHelper.GetJson(orgUrlStr3);
                             UserOrgResultJson us = ServiceHelper.GetjsonModel<UserOrgResultJson>(orgUrlStr4);

@@ -21,7 +21,7 @@ namespace SolreVia.Server
                     {
                         //获取用户机构
                         string url = Constant.RedirectUrl;
-                        string url2 = "/comms/zbktHardware/userOrgInfo";
+                        string url2 = "comms/zbktHardware/userOrgInfo";
                         string url3 = url + "/" + url2 + "?userId=" + userId;
                         string url4 = ServiceHelper.GetJson(url3);
                         UserOrgResultJson us = ServiceHelper.GetjsonModel<UserOrgResultJson>(url4);

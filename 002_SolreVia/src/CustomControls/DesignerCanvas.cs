@@ -542,7 +542,6 @@ namespace SolreVia.CustomControls
             {
                 SourcesDownloadServer sDownloadServer = new SourcesDownloadServer();
                 var filePath = Path.Combine(Constant.webcatUserPath, item.id + ".jpg");
-                sDownloadServer.DownloadFile(item.resourcePath, filePath);
                 sDownloadServer.M_Action_LoadComplete = (imgfile) => this.Dispatcher.Invoke(new Action(() =>
                 {
                     int imgWidth = 0;
@@ -573,12 +572,12 @@ namespace SolreVia.CustomControls
                     {
                     }
                 }));
+                sDownloadServer.DownloadFile(item.resourcePath, filePath);
             }
             else
             {
                 SourcesDownloadServer sDownloadServer = new SourcesDownloadServer();
                 var filePath = Path.Combine(Constant.webcatUserPath, item.id + ".mp4");
-                sDownloadServer.DownloadFile(item.resourcePath, filePath);
                 sDownloadServer.M_Action_LoadComplete = (mediafile) => this.Dispatcher.Invoke(new Action(() =>
                 {
                     try
@@ -613,6 +612,7 @@ namespace SolreVia.CustomControls
                     {
                     }
                 }));
+                sDownloadServer.DownloadFile(item.resourcePath, filePath);
             }
         }
 

@@ -685,6 +685,7 @@ namespace SolreVia.Server
         {
             // 亮度
             #region 亮度
+            image = new FormatConvertedBitmap(image, System.Windows.Media.PixelFormats.Bgra32, null, 0);
             int pixeLength = image.PixelWidth * image.PixelHeight;
             int[] pixeData = new int[pixeLength];
             int stride = (image.PixelWidth * image.Format.BitsPerPixel + 7) / 8;

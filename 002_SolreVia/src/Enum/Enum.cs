@@ -302,4 +302,22 @@ namespace SolreVia.Enum
         音频文件 = 5,
         文本文件 = 9
     }
+    /// <summary>
+    /// 云盘任务的状态（与 TaskType 的值相同）
+    /// </summary>
+    public enum TaskStatus
+    {
+        Uploading = 1,
+        Upload = 3,
+        Downloading = 5,
+        Download = 7,
+        Delete = 100
+    }
+    /// <summary>
+    /// 云盘文件的状态：Download 为不在上传、下载中的可下载文件（TaskType.Normal）
+    /// </summary>
+    public enum CloudDiskStatus
+    {
+        Download = 200
+    }
 }

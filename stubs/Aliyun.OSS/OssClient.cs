@@ -335,6 +335,17 @@ namespace Aliyun.OSS
         }
 
         /// <summary>
+        /// Removes the checkpoint, once the transfer is done.
+        /// </summary>
+        public void Clear()
+        {
+            if (File.Exists(CheckpointFile))
+            {
+                File.Delete(CheckpointFile);
+            }
+        }
+
+        /// <summary>
         /// Writes the checkpoint.
         /// </summary>
         public void Dump()

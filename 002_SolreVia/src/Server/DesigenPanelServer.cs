@@ -460,7 +460,9 @@ namespace SolreVia.Server
                             }
                             sourceImage.RemovePropertyItem(274);
                         }
-                        image = XImage.FromGdiPlusImage(sourceImage);
+                        MemoryStream imageStream = new MemoryStream();
+                        sourceImage.Save(imageStream, System.Drawing.Imaging.ImageFormat.Png);
+                        image = XImage.FromStream(imageStream);
                         foreach (System.Drawing.Imaging.PropertyItem propertyItem in sourceImage.PropertyItems)
                         {
                             switch (propertyItem.Id)

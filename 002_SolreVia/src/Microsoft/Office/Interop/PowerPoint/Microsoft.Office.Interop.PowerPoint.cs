@@ -437,6 +437,10 @@ namespace PowerPoint
     public interface Slides : Collection, System.Collections.IEnumerable
     {
         Slide this[[In, MarshalAs(UnmanagedType.Struct)] object Index] { [DispId(0)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+        [DispId(2008)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        Slide AddSlide([In] int Index, [MarshalAs(UnmanagedType.Interface), In] CustomLayout pCustomLayout);
     }
 }
 namespace Microsoft.Office.Core

@@ -96,7 +96,7 @@ namespace SolreVia
                     case "btn1Up":
                         if (Constant.IsDesignPanelOpen == false)
                         {
-                            if (ink.EditingMode == InkCanvasEditingMode.None)
+                            if (ink.EditingMode == InkCanvasEditingMode.EraseByPoint)
                             {
                                 if (Constant.preStatus == CursorStatus.Pen)
                                 {
@@ -366,7 +366,6 @@ namespace SolreVia
                                     try
                                     {
                                         var baiduOCRServer = new SolreVia.Server.BaiduOCRServer();
-                                        baiduOCRServer.PicOCR(capCamPath);
                                         baiduOCRServer.M_Action_CutPic = (string OCRText) =>
                                         {
                                             this.Dispatcher.Invoke(new Action(() =>
@@ -375,6 +374,7 @@ namespace SolreVia
 
                                             }));
                                         };
+                                        baiduOCRServer.PicOCR(capCamPath);
                                     }
                                     catch { };
                                 }

@@ -1,4 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Markup;
+using System.Windows.Media;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows;
@@ -253,7 +258,7 @@ namespace SolreVia
         private void OpenCloseFunction(bool isOpen) {
             try {
                 lock (timerObject) {
-                    if (isOpen == isEnableClose) {
+                    if (isOpen == isEnableClose && isOpen) {
                         CreateTimer();
                         timer.Change(1800, -1);
                     } else {
@@ -532,6 +537,8 @@ namespace SolreVia
 
         internal PanelButton helpButton;
 
+        internal PanelButton AboutButton;
+
         internal PanelButton SetButton;
 
         internal PanelButton AppExitButton;
@@ -630,7 +637,7 @@ namespace SolreVia
             grid.Children.Add(DragCanvas);
 
             // 右侧工具条
-            StackPanel rightPanel = new StackPanel { Orientation = Orientation.Vertical };
+            StackPanel rightPanel = new StackPanel { Orientation = Orientation.Horizontal };
             MouseButton = AddButton(rightPanel);
             PencilButton = AddButton(rightPanel);
             EraserButton = AddButton(rightPanel);
@@ -641,7 +648,7 @@ namespace SolreVia
             GrdDragRight = AddToolBar(rightPanel);
 
             // 左侧工具条
-            StackPanel leftPanel = new StackPanel { Orientation = Orientation.Vertical };
+            StackPanel leftPanel = new StackPanel { Orientation = Orientation.Horizontal };
             StopReCordButton2 = AddButton(leftPanel);
             line2 = AddLine(leftPanel);
             UseModelButton2 = AddButton(leftPanel);
@@ -652,7 +659,7 @@ namespace SolreVia
             GrdDragLeft = AddToolBar(leftPanel);
 
             // 底部工具条
-            StackPanel bottomPanel = new StackPanel { Orientation = Orientation.Horizontal };
+            StackPanel bottomPanel = new StackPanel { Orientation = Orientation.Vertical };
             MouseButton3 = AddButton(bottomPanel);
             PencilButton3 = AddButton(bottomPanel);
             EraserButton3 = AddButton(bottomPanel);
@@ -663,7 +670,7 @@ namespace SolreVia
             GrdDragButton = AddToolBar(bottomPanel);
 
             // 顶部工具条
-            StackPanel topPanel = new StackPanel { Orientation = Orientation.Horizontal };
+            StackPanel topPanel = new StackPanel { Orientation = Orientation.Vertical };
             StopReCordButton4 = AddButton(topPanel);
             line4 = AddLine(topPanel);
             UseModelButton4 = AddButton(topPanel);
@@ -737,6 +744,7 @@ namespace SolreVia
             StackPanel coursePanel = new StackPanel();
             UserLoginButton = AddButton(coursePanel);
             helpButton = AddButton(coursePanel);
+            AboutButton = AddButton(coursePanel);
             SetButton = AddButton(coursePanel);
             AppExitButton = AddButton(coursePanel);
             ScreenRecordButton = AddButton(coursePanel);
@@ -786,6 +794,143 @@ namespace SolreVia
             TsContent = new Label();
             TsClose.Children.Add(TsContent);
             grid.Children.Add(TsClose);
+
+            InitWindowAndElements();
+        }
+
+        /// <summary>
+        /// 窗口样式、元素名称和文字、按钮事件、模板和初始的显示状态
+        /// </summary>
+        private void InitWindowAndElements()
+        {
+            // 透明、无边框、置顶的覆盖窗口；PPT 控制器和焦点服务按标题查找它
+            Title = "微讲师板书工具";
+            WindowStyle = WindowStyle.None;
+            AllowsTransparency = true;
+            Background = Brushes.Transparent;
+            Topmost = true;
+            ShowInTaskbar = false;
+            Left = 0;
+            Top = 0;
+
+            // 元素名称即字段名（按钮的处理按名称区分）
+            foreach (FieldInfo field in typeof(DragWindow).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.IsAssembly))
+            {
+                FrameworkElement element = field.GetValue(this) as FrameworkElement;
+                if (element != null)
+                {
+                    element.Name = field.Name;
+                    string text;
+                    if (element is PanelButton && ButtonTexts.TryGetValue(field.Name.TrimEnd('1', '2', '3', '4', '_'), out text))
+                    {
+                        ((PanelButton)element).Content = text;
+                        ((PanelButton)element).ToolTip = text;
+                    }
+                }
+            }
+
+            OnClick(MouseButton_Click, MouseButton, MouseButton2, MouseButton3, MouseButton4);
+            OnClick(PencilButton_Click, PencilButton, PencilButton2, PencilButton3, PencilButton4);
+            OnClick(EraserButton_Click, EraserButton, EraserButton2, EraserButton3, EraserButton4);
+            OnClick(WhitePanelButton_Click, WhitePanelButton, WhitePanelButton2, WhitePanelButton3, WhitePanelButton4);
+            OnClick(RecordButton_Click, UseModelButton, UseModelButton2, UseModelButton3, UseModelButton4);
+            OnClick(StopReCordButton_Click, StopReCordButton1, StopReCordButton2, StopReCordButton3, StopReCordButton4);
+            OnClick(penline1_Click, penline1, penline1_1);
+            OnClick(penline2_Click, penline2, penline2_1);
+            OnClick(penline3_Click, penline3, penline3_1);
+            OnClick(penline4_Click, penline4, penline4_1);
+            OnClick(penline5_Click, penline5, penline5_1);
+            OnClick(pencolorBlack_Click, pencolorBlack, pencolorBlack_1);
+            OnClick(pencolorWhite_Click, pencolorWhite, pencolorWhite_1);
+            OnClick(pencolorRed_Click, pencolorRed, pencolorRed_1);
+            OnClick(pencolorGreen_Click, pencolorGreen, pencolorGreen_1);
+            OnClick(pencolorBlue_Click, pencolorBlue, pencolorBlue_1);
+            OnClick(BtnClear_Click, BtnClear);
+            OnClick(sysSetButton_Click, sysSetButton);
+            OnClick(LoginButton_Click, LoginButton, UserLoginButton);
+            OnClick(ExitButton_Click, ExitButton, AppExitButton);
+            OnClick(HelpButton_Click, helpButton);
+            OnClick(AboutButton_Click, AboutButton);
+            OnClick(winSetButton_Click, SetButton);
+            OnClick(tordenexYunButton_Click, MySpaceButton);
+            OnClick(ScreenRecordButton_Click, ScreenRecordButton);
+            OnClick(CameraRecordButton_Click, CameraRecordButton);
+            OnClick(MixRecordButton_Click, MixRecordButton);
+            OnClick(VideoEditButton_Click, VideoEditButton);
+            OnClick(VideoUploadButton_Click, VideoUploadButton);
+            OnClick(CourseEditButton_Click, CourseEditButton);
+            OnClick(CameraButton_Click, CameraButton);
+            OnClick(LiveRecordButton_Click, LiveRecordButton);
+            OnClick(YunPanButton_Click, YunPanButton);
+            OnClick(OrgSiteButton_Click, OrgSiteButton);
+
+            // PPT 翻页条：页码和上一页、下一页、结束放映
+            FrameworkElementFactory pptBar = new FrameworkElementFactory(typeof(StackPanel));
+            pptBar.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            pptBar.SetValue(Panel.BackgroundProperty, Brushes.White);
+            pptBar.AppendChild(PPTButton("上一页", BtnPPtPrev_Click));
+            FrameworkElementFactory pageIndex = new FrameworkElementFactory(typeof(TextBlock), "LabPageIndex");
+            pageIndex.SetValue(TextBlock.MarginProperty, new Thickness(8, 0, 8, 0));
+            pageIndex.SetValue(TextBlock.VerticalAlignmentProperty, VerticalAlignment.Center);
+            pptBar.AppendChild(pageIndex);
+            pptBar.AppendChild(PPTButton("下一页", BtnPPtNext_Click));
+            pptBar.AppendChild(PPTButton("结束放映", BtnPPtESC_Click));
+            BtnPPTTool.Template = new ControlTemplate(typeof(Thumb)) { VisualTree = pptBar };
+
+            // 拖动按钮和用户按钮：登录后显示头像（userImg）
+            DragThumb.Template = (ControlTemplate)XamlReader.Parse(string.Format(UserImageTemplate, "Thumb"));
+            UserLoginButton.Template = (ControlTemplate)XamlReader.Parse(string.Format(UserImageTemplate, "Button"));
+            DragThumb.Width = DragThumb.Height = 56;
+            DragThumb.Tag = 0;
+            sysSetButton.Width = sysSetButton.Height = 28;
+
+            DesigenPanelControl.Visibility = Visibility.Hidden;
+            ucAbout.Visibility = Visibility.Hidden;
+            ucSysSet.Visibility = Visibility.Hidden;
+            ucUserRegOrg.Visibility = Visibility.Hidden;
+            ucLogin.Visibility = Visibility.Hidden;
+            TsClose.Visibility = Visibility.Hidden;
+            BtnPPTTool.Visibility = Visibility.Hidden;
+            foreach (UIElement element in new UIElement[] { StopReCordButton1, StopReCordButton2, StopReCordButton3, StopReCordButton4, line1, line2, line3, line4, LiveRecordButton })
+            {
+                element.Visibility = Visibility.Collapsed;
+            }
+            TsContent.Content = "正在录制，请先停止录制";
+            TsClose.HorizontalAlignment = HorizontalAlignment.Center;
+            TsClose.VerticalAlignment = VerticalAlignment.Center;
+            TsClose.Background = Brushes.White;
+        }
+
+        private const string UserImageTemplate = "<ControlTemplate TargetType=\"{0}\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\">"
+            + "<Grid><Ellipse Fill=\"#FF3A7BD5\"/><Ellipse><Ellipse.Fill><ImageBrush x:Name=\"userImg\" Stretch=\"UniformToFill\"/></Ellipse.Fill></Ellipse></Grid></ControlTemplate>";
+
+        private static readonly Dictionary<string, string> ButtonTexts = new Dictionary<string, string>
+        {
+            { "MouseButton", "鼠标" }, { "PencilButton", "画笔" }, { "EraserButton", "橡皮" }, { "WhitePanelButton", "白板" },
+            { "UseModelButton", "录课" }, { "StopReCordButton", "停止录制" }, { "sysSetButton", "…" }, { "LoginButton", "登录" },
+            { "ExitButton", "退出" }, { "penline", "粗细" }, { "pencolorBlack", "黑" }, { "pencolorWhite", "白" }, { "pencolorRed", "红" },
+            { "pencolorGreen", "绿" }, { "pencolorBlue", "蓝" }, { "UserLoginButton", "用户" }, { "helpButton", "帮助" }, { "AboutButton", "关于" },
+            { "SetButton", "设置" }, { "AppExitButton", "关闭软件" }, { "ScreenRecordButton", "录屏" }, { "CameraRecordButton", "录像" },
+            { "MixRecordButton", "混合录制" }, { "VideoEditButton", "视频编辑" }, { "VideoUploadButton", "上传资源" }, { "CourseEditButton", "课程合成" },
+            { "CameraButton", "摄像头" }, { "LiveRecordButton", "直播" }, { "PhoneScreenButton", "手机投屏" }, { "YunPanButton", "云盘" },
+            { "MySpaceButton", "我的空间" }, { "OrgSiteButton", "机构网站" }, { "BtnClear", "清屏" }
+        };
+
+        private static void OnClick(RoutedEventHandler handler, params PanelButton[] buttons)
+        {
+            foreach (PanelButton button in buttons)
+            {
+                button.Click += handler;
+            }
+        }
+
+        private static FrameworkElementFactory PPTButton(string text, RoutedEventHandler handler)
+        {
+            FrameworkElementFactory button = new FrameworkElementFactory(typeof(Button));
+            button.SetValue(ContentControl.ContentProperty, text);
+            button.SetValue(FrameworkElement.MarginProperty, new Thickness(4));
+            button.AddHandler(ButtonBase.ClickEvent, handler);
+            return button;
         }
 
         /// <summary>
@@ -793,7 +938,7 @@ namespace SolreVia
         /// </summary>
         private PanelButton AddButton(Panel panel)
         {
-            PanelButton button = new PanelButton();
+            PanelButton button = new PanelButton { Width = 70, Height = 56 };
             panel.Children.Add(button);
             return button;
         }

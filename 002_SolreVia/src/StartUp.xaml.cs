@@ -63,6 +63,7 @@ namespace SolreVia
         private HardwareNumCheckServer hardwareNumCheckServer = new HardwareNumCheckServer();
         private SerialPort ComDevice = new SerialPort();
         private List<string> portNames = new List<string>();//接口名称
+        private ManagementEventWatcher usbWatcher;//USB设备插拔
 
         [DllImport("user32", EntryPoint = "ChangeWindowMessageFilter")]
         public static extern bool ChangeWindowMessageFilter(uint msg, int flags);
@@ -78,8 +79,12 @@ namespace SolreVia
                 Update();
                 InitPPTControl();
                 Constant.UsbDeviceNotifier.OnDeviceNotify += UsbDeviceNotifier_OnDeviceNotify;
+                usbWatcher = new ManagementEventWatcher("SELECT * FROM Win32_DeviceChangeEvent");
+                usbWatcher.EventArrived += USBEventHandler;
+                usbWatcher.Start();
                 SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
                 DogCheck();
+                CheckCamera();
                 USBBoardCheck();
                 SerialPortCheck();
                 RegisterCallback();

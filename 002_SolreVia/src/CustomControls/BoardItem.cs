@@ -48,6 +48,14 @@ namespace SolreVia.CustomControls
         /// </summary>
         protected abstract int SelectCode { get; }
 
+        /// <summary>
+        /// 正在编辑内容时，鼠标交给内容（如文字输入）
+        /// </summary>
+        protected virtual bool IsEditing
+        {
+            get { return false; }
+        }
+
         protected DesignerCanvas Board
         {
             get { return Parent as DesignerCanvas; }
@@ -56,10 +64,11 @@ namespace SolreVia.CustomControls
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
         {
             base.OnPreviewMouseLeftButtonDown(e);
-            if (Board == null || Board.EditingMode != InkCanvasEditingMode.Select)
+            if (Board == null || Board.EditingMode != InkCanvasEditingMode.Select || IsEditing)
             {
                 return;
             }
+            e.Handled = true;
             if (!IsSelected)
             {
                 Board.DeselectAll();

@@ -61,6 +61,11 @@ namespace SolreVia.CustomControls
             get { return 0; }
         }
 
+        protected override bool IsEditing
+        {
+            get { return IsEdit; }
+        }
+
         protected override void OnContentChanged(object oldContent, object newContent)
         {
             base.OnContentChanged(oldContent, newContent);

@@ -60,13 +60,6 @@ namespace SolreVia.UserControls
         {
             InitializeComponent();
             InkCanvaseItemAction();
-            ink.M_ItemSelect += (isItemSelect, mediaType) =>
-            {
-                if (isItemSelect && mediaType == 1)
-                {
-                    M_Action_Eraser(false);
-                }
-            };
         }
 
         #region 页面

@@ -9,10 +9,10 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
-using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 
 namespace SolreVia.Common
 {
@@ -196,15 +196,18 @@ namespace SolreVia.Common
         /// </summary>
         public static void GetVideoPic(string videoPath, string imagePath)
         {
+            // 播放器的打开由当前线程的调度器完成：等待时让调度器运行（最多 5 秒）
             MediaPlayer player = new MediaPlayer { ScrubbingEnabled = true, IsMuted = true };
+            DispatcherFrame frame = new DispatcherFrame();
+            player.MediaOpened += (sender, e) => frame.Continue = false;
+            player.MediaFailed += (sender, e) => frame.Continue = false;
+            DispatcherTimer timeout = new DispatcherTimer(TimeSpan.FromSeconds(5), DispatcherPriority.Normal,
+                (sender, e) => frame.Continue = false, Dispatcher.CurrentDispatcher);
             player.Open(new Uri(videoPath));
+            Dispatcher.PushFrame(frame);
+            timeout.Stop();
             player.Pause();
             player.Position = TimeSpan.FromSeconds(1);
-            for (int i = 0; i < 50 && player.NaturalVideoWidth == 0; i++)
-            {
-                Thread.Sleep(100);
-            }
-            Thread.Sleep(500);
             DrawingVisual visual = new DrawingVisual();
             using (DrawingContext context = visual.RenderOpen())
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
@@ -75,6 +76,15 @@ namespace SolreVia.CustomControls
                 Editor.Foreground = itemForeground;
                 Editor.Document = new FlowDocument(new Paragraph(new Run(textContent)));
                 Editor.LostKeyboardFocus += (sender, e) => EndEdit();
+            }
+        }
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property == FontSizeProperty)
+            {
+                NotifyUpdate();
             }
         }
 

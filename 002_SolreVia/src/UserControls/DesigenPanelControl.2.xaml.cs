@@ -311,7 +311,6 @@ namespace SolreVia.UserControls
             foreach (TextItem item in ink.SelectedTextItems)
             {
                 item.FontSize = Math.Max(8, item.FontSize + change);
-                item.ItemForeground = item.ItemForeground;
             }
         }
 
@@ -497,7 +496,6 @@ namespace SolreVia.UserControls
                     {
                         return;
                     }
-                    double ratio = item.ActualHeight / item.ActualWidth;
                     item.ImgEditPath = item.ImgSourcePath = newPath;
                     item.CropRect = pixels;
                     ((Image)item.Content).Source = new BitmapImage(new Uri(newPath));

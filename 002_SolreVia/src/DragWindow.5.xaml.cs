@@ -457,6 +457,7 @@ namespace SolreVia
                         this.DragThumb.Tag = 0;
                         LoginButton.IsSelect = false;
                         UserLoginButton.IsSelect = false;
+                        ClearUserImage();
                         LiveRecordButton.Visibility = Visibility.Collapsed;
 
                         OperateIniFile.WriteIniData("UserLogin", "Uid", "", Constant.iniFile);
@@ -483,6 +484,7 @@ namespace SolreVia
                     this.DragThumb.Tag = 0;
                     LoginButton.IsSelect = false;
                     UserLoginButton.IsSelect = false;
+                    ClearUserImage();
                     LiveRecordButton.Visibility = Visibility.Collapsed;
 
                     OperateIniFile.WriteIniData("UserLogin", "Uid", "", Constant.iniFile);

@@ -619,7 +619,7 @@ namespace SolreVia
             grid = new Grid();
             Content = grid;
 
-            ink = new InkCanvas();
+            ink = new InkCanvas { Background = null };
             ink.StylusUp += pen_StylusUp;
             ink.MouseEnter += pen_MouseEnter;
             ink.MouseUp += pen_MouseUp;
@@ -934,6 +934,21 @@ namespace SolreVia
         }
 
         /// <summary>
+        /// 退出登录后清除头像（userImg）
+        /// </summary>
+        private void ClearUserImage()
+        {
+            foreach (Control control in new Control[] { DragThumb, UserLoginButton })
+            {
+                ImageBrush userImg = control.Template.FindName("userImg", control) as ImageBrush;
+                if (userImg != null)
+                {
+                    userImg.ImageSource = null;
+                }
+            }
+        }
+
+        /// <summary>
         /// 添加按钮
         /// </summary>
         private PanelButton AddButton(Panel panel)
@@ -976,6 +991,8 @@ namespace SolreVia
             bar.StylusLeave += pen_StylusLeave;
             bar.MouseEnter += GrdPenStyle_OnMouseEnter;
             bar.MouseLeave += GrdPenStyle_OnMouseLeave;
+            Canvas.SetLeft(bar, 0);
+            Canvas.SetTop(bar, 0);
             DragCanvas.Children.Add(bar);
             return bar;
         }

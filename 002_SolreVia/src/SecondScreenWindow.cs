@@ -19,10 +19,12 @@ namespace SolreVia
             WindowStyle = WindowStyle.None;
             ResizeMode = ResizeMode.NoResize;
             ShowInTaskbar = false;
-            Left = screen.Bounds.Left;
-            Top = screen.Bounds.Top;
-            Width = screen.Bounds.Width;
-            Height = screen.Bounds.Height;
+            // 屏幕像素换算为 WPF 的设备无关单位
+            double scale = SystemParameters.PrimaryScreenWidth / System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
+            Left = screen.Bounds.Left * scale;
+            Top = screen.Bounds.Top * scale;
+            Width = screen.Bounds.Width * scale;
+            Height = screen.Bounds.Height * scale;
             Content = ink;
         }
 

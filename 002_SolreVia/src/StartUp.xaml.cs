@@ -1010,7 +1010,7 @@ namespace SolreVia
                 helpItem.Click += ExitItem_Click;
                 contextMenu.Items.Add(helpItem);
                 MenuItem exitItem = new MenuItem();
-                exitItem.Header = "关闭软件";
+                exitItem.Header = "退出";
                 exitItem.Click += ExitItem_Click;
                 contextMenu.Items.Add(exitItem);
                 Constant.notifyIcon.ContextMenu = contextMenu;
@@ -1041,7 +1041,7 @@ namespace SolreVia
             MenuItem menuItem = sender as MenuItem;
             switch (menuItem.Header.ToString())
             {
-                case "关闭软件":
+                case "退出":
                     if (mainForm != null && (mainForm.ScreenRecordButton.IsSelect || mainForm.CameraRecordButton.IsSelect || mainForm.MixRecordButton.IsSelect))
                     {
                         //正在录制时先提示

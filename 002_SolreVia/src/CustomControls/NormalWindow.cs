@@ -4,13 +4,12 @@ using System.Windows.Input;
 namespace SolreVia.CustomControls
 {
     /// <summary>
-    /// 无边框的普通窗口：居中显示，按住窗口空白处可拖动
+    /// 普通窗口：保留标准边框（可关闭），居中显示，按住窗口空白处可拖动
     /// </summary>
     public class NormalWindow : Window
     {
         public NormalWindow()
         {
-            WindowStyle = WindowStyle.None;
             ResizeMode = ResizeMode.NoResize;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
         }

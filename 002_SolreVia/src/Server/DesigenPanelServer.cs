@@ -172,6 +172,7 @@ namespace SolreVia.Server
                     BitmapSource result = AdjustImage(image, newBrightness, newContrast, newOpacity);
                     //图片保存
                     var bframe = BitmapFrame.Create(result);
+                    bframe.Freeze();
                     M_Action_EditPic(bframe);
                 }
                 catch
@@ -462,6 +463,7 @@ namespace SolreVia.Server
                         }
                         MemoryStream imageStream = new MemoryStream();
                         sourceImage.Save(imageStream, System.Drawing.Imaging.ImageFormat.Png);
+                        imageStream.Position = 0;
                         image = XImage.FromStream(imageStream);
                         foreach (System.Drawing.Imaging.PropertyItem propertyItem in sourceImage.PropertyItems)
                         {

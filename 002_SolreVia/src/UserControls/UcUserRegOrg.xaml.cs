@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -36,7 +35,7 @@ namespace SolreVia.UserControls
             UserOrgInfo org = OrgList.SelectedItem as UserOrgInfo;
             if (org != null && Constant.Login_UserList.Count > 0)
             {
-                Process.Start(string.Format("http://api.teachplatform.example/comms/thirdLogin?userId={0}&orgId={1}", Constant.Login_UserList[0].UserId, org.id));
+                ((DragWindow)Window.GetWindow(this)).openWebbrower(string.Format("http://api.teachplatform.example/comms/thirdLogin?userId={0}&orgId={1}", Constant.Login_UserList[0].UserId, org.id));
                 Visibility = Visibility.Hidden;
             }
         }

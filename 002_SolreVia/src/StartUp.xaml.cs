@@ -1319,6 +1319,7 @@ namespace SolreVia
                 if (!File.Exists(Constant.CurrentLogJsonPath))
                 {
                     Constant.CurrentLogJsonPath = string.Format("{0}\\ElleTia\\MicroLecturer\\SolreVia\\Log\\{1}", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Guid.NewGuid().ToString() + ".json");
+                    Directory.CreateDirectory(Path.GetDirectoryName(Constant.CurrentLogJsonPath));
                     File.Create(Constant.CurrentLogJsonPath).Close();
                 }
                 else

@@ -146,7 +146,6 @@ namespace JaldeLia.Update
             {
                 if (info.VersionInfo.IsMustUpdate)
                 {
-                    Application.Run(this);
                     SetFormVisible(true);
                     SetUpdateTrueShow();
                 }
@@ -159,7 +158,6 @@ namespace JaldeLia.Update
                     }
                     else
                     {
-                        Application.Run(this);
                         SetFormVisible(true);
                         SetUpdateFalseShow();
                         chkRemind.Checked = false;

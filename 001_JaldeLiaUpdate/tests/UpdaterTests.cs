@@ -9,7 +9,9 @@ using System.Threading;
 using System.Windows.Forms;
 using JaldeLia.Update;
 using JaldeLia.Update.Common;
+using JaldeLia.Update.Common.Download;
 using JaldeLia.Update.Models;
+using JaldeLia.Update.Models.Download;
 using JaldeLia.Update.Models.FileUpdate;
 using Xunit;
 
@@ -181,6 +183,25 @@ namespace JaldeLia.Update.Tests
             form.Close();
         }
 
+        [Fact]
+        public void AutomaticCheckShowsTheNewVersionInTheOpenWindow()
+        {
+            AddPackage("1.1.0", "a.txt");
+            LocalSettings.IsAutoUpdate = true;
+            var form = new Form1(0);
+            form.Show();
+            // Ends a second message loop, should the form start one.
+            var closer = new System.Windows.Forms.Timer { Interval = 5000 };
+            closer.Tick += (s, e) => { closer.Stop(); form.Close(); };
+            closer.Start();
+            form.ShowUpdateInfo(Program.GetVersionCallBack());
+            PumpUntil(() => Field<TabControl>(form, "tctMain").SelectedTab == Field<TabPage>(form, "tpUpdateFalse"), 4000);
+            closer.Stop();
+            Assert.True(form.Visible);
+            Assert.Equal("V1.0.0", Field<Label>(form, "txtCurVersion1").Text);
+            form.Close();
+        }
+
         private Form1 ShowOptionalPage()
         {
             LocalSettings.UpdateVersion = Program.GetVersionCallBack().VersionInfo;
@@ -242,6 +263,21 @@ namespace JaldeLia.Update.Tests
             PumpUntil(() => form.IsDisposed);
             timer.Stop();
             Assert.Equal("错误", title);
+        }
+
+        [Fact]
+        public void EmptyFileDownloadCompletesOverHttpAndFastDfs()
+        {
+            File.WriteAllBytes(Path.Combine(packages, "SolreVia", "empty.zip"), new byte[0]);
+            var info = new UpdateFileInfo { FileUrlMappingId = "SolreVia/empty.zip", ServerGroupName = "group1", Size = 0 };
+            foreach (IDownloadHelper download in new IDownloadHelper[] { new HttpDownloadHelper(), new FastDownloadHelper() })
+            {
+                DownloadCompletedEventArgs completed = null;
+                download.DownloadCompleted += (s, e) => completed = e;
+                download.StartDownload(Path.Combine(packages, download.GetType().Name + ".zip"), "127.0.0.1", port, info);
+                PumpUntil(() => completed != null, 5000);
+                Assert.Equal(DownloadStatus.Success, completed.Status);
+            }
         }
 
         [Fact]

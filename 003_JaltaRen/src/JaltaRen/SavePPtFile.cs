@@ -102,6 +102,7 @@ namespace JaltaRen
             catch (Exception e)
             {
                 LogHelper.Info("导出PPT出现错误:" + e.Message);
+                throw;
             }
         }
 

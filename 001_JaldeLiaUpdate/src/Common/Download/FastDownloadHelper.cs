@@ -290,7 +290,7 @@ namespace JaldeLia.Update.Common.Download
                         }
                     }
                 }
-                if (arg == null)
+                if (arg == null && downloadSize < this.fileSize)
                 {
                     System.Threading.Thread.Sleep(10);
                     continue;
@@ -298,14 +298,18 @@ namespace JaldeLia.Update.Common.Download
 
                 try
                 {
-                    fs.Seek(arg.Offset, SeekOrigin.Begin);
-                    fs.Write(arg.Data, 0, arg.Data.Length);
+                    if (arg != null)
+                    {
+                        fs.Seek(arg.Offset, SeekOrigin.Begin);
+                        fs.Write(arg.Data, 0, arg.Data.Length);
 
-                    downloadSize += arg.Length;
+                        downloadSize += arg.Length;
+                    }
                 }
                 catch (Exception ex)
                 {
                     isSuccessWriteFile = false;
+                    OnDownloadCompleted(DownloadStatus.IoException, fileName);
                     break;
                 }
 

@@ -170,6 +170,7 @@ namespace JaldeLia.Update.Common.Download
            
             int readLen = 0;
 
+            using (readStream)
             while (perSize > 0)
             {
                 if (IsCancelDownload)
@@ -287,7 +288,7 @@ namespace JaldeLia.Update.Common.Download
                         }
                     }
                 }
-                if (arg == null)
+                if (arg == null && downloadSize < this.fileSize)
                 {
                     System.Threading.Thread.Sleep(10);
                     continue;
@@ -295,14 +296,18 @@ namespace JaldeLia.Update.Common.Download
 
                 try
                 {
-                    fs.Seek(arg.Offset, SeekOrigin.Begin);
-                    fs.Write(arg.Data, 0, arg.Data.Length);
+                    if (arg != null)
+                    {
+                        fs.Seek(arg.Offset, SeekOrigin.Begin);
+                        fs.Write(arg.Data, 0, arg.Data.Length);
 
-                    downloadSize += arg.Length;
+                        downloadSize += arg.Length;
+                    }
                 }
                 catch (Exception ex)
                 {
                     isSuccessWriteFile = false;
+                    OnDownloadCompleted(DownloadStatus.IoException, fileName);
                     break;
                 }
 

@@ -66,18 +66,16 @@ namespace JaldeLia.Update.Common.Download
                 req.ContentType = "application/x-www-form-urlencoded";
                 req.ContentLength = data.Length;
 
-                Stream outStream = req.GetRequestStream();
-                outStream.Write(data, 0, data.Length);
-                outStream.Close();
+                using (Stream outStream = req.GetRequestStream())
+                {
+                    outStream.Write(data, 0, data.Length);
+                }
 
-                HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
-                Stream stream = resp.GetResponseStream();
-
-                StreamReader sr = new StreamReader(stream, Encoding.UTF8);
-                result = sr.ReadToEnd();
-
-                sr.Close();
-                stream.Close();
+                using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
+                using (StreamReader sr = new StreamReader(resp.GetResponseStream(), Encoding.UTF8))
+                {
+                    result = sr.ReadToEnd();
+                }
             }
             catch (Exception e)
             {

@@ -452,7 +452,7 @@ namespace SolreVia
         {
             new Thread(new ThreadStart(() =>
             {
-                Constant.inkStatusClickCount++;
+                Interlocked.Increment(ref Constant.inkStatusClickCount);
                 Constant.isStylusEnter = true;
 
             })).Start();
@@ -466,7 +466,7 @@ namespace SolreVia
         {
             new Thread(new ThreadStart(() =>
             {
-                Constant.inkStatusClickCount++;
+                Interlocked.Increment(ref Constant.inkStatusClickCount);
                 Constant.isStylusEnter = true;
 
             })).Start();
@@ -491,7 +491,7 @@ namespace SolreVia
 
             new Thread(new ThreadStart(() =>
             {
-                Constant.inkStatusClickCount++;
+                Interlocked.Increment(ref Constant.inkStatusClickCount);
                 Constant.isStylusEnter = true;
 
             })).Start();
@@ -505,7 +505,7 @@ namespace SolreVia
         {
             new Thread(new ThreadStart(() =>
             {
-                Constant.inkStatusClickCount++;
+                Interlocked.Increment(ref Constant.inkStatusClickCount);
             })).Start();
         }
 

@@ -586,89 +586,53 @@ namespace SolreVia
         private void webBrowser_Navigating(System.Object sender, WebBrowserNavigatingEventArgs e)
         {
             var wbBro = (System.Windows.Forms.WebBrowser)sender;
-            wbBro.Document.Write("<script>function showModalDialog { return;}</script>");
+            wbBro.Document.Write("<script>function showModalDialog() { return;}</script>");
         }
 
         private void webBrowser_Navigated(object sender, WebBrowserNavigatedEventArgs e)
         {
-            var wbBro = (System.Windows.Forms.WebBrowser)sender;
-            wbBro.ScriptErrorsSuppressed = true;
-            if (wbBro != null)
+            try
             {
-                var html = wbBro.DocumentText;
-                if (wbBro.DocumentTitle == "微信登录")
+                var wbBro = (System.Windows.Forms.WebBrowser)sender;
+                wbBro.ScriptErrorsSuppressed = true;
+                if (wbBro != null)
                 {
-                    html = wbBro.DocumentText;
-                    string imgPattern = @"<img.+?[\s\S]*?/>";
-                    MatchCollection matches = Regex.Matches(html, imgPattern);
-                    string imgTagStr = matches[0].Value;
-                    var xmlDoc = new XmlDocument();
-                    xmlDoc.LoadXml(imgTagStr);
-                    var imgUrl = xmlDoc.FirstChild.Attributes["src"].Value;//读取Xml文档element节点中的某个属性的值
-                    string str = "http://open.weixin.qq.com" + imgUrl;
-                    SourcesDownloadServer server = new SourcesDownloadServer();
-                    var imgFile = Path.Combine(Constant.designInkPath, Guid.NewGuid().ToString() + ".jpeg");
-                    server.DownloadFile(str, imgFile);
-                    server.M_Action_LoadComplete = (imgfile =>
+                    var html = wbBro.DocumentText;
+                    if (wbBro.DocumentTitle == "微信登录")
                     {
-                        Dispatcher.BeginInvoke(new Action(() =>
-                        {
-                            if (imgfile != "")
-                            {
-                                ucLogin.qrPic.Visibility = Visibility.Visible;
-                                ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
-                                ucLogin.ErrorQrLable.Visibility = Visibility.Collapsed;
-                                ucLogin.noNetPic.Visibility = Visibility.Hidden;
-                                ucLogin.BtnReflesh.Visibility = Visibility.Hidden;
-                                ucLogin.ShowWaiting(false);
-                                BitmapImage myBitmapImage = null;
-                                BinaryReader br = new BinaryReader(File.Open(imgfile, FileMode.Open));
-                                FileInfo fi = new FileInfo(imgfile);
-                                Byte[] bs = br.ReadBytes((Int32)fi.Length);
-                                br.Close();
-                                myBitmapImage = new BitmapImage();
-                                myBitmapImage.BeginInit();
-                                myBitmapImage.StreamSource = new MemoryStream(bs);
-                                myBitmapImage.EndInit();
-                                ucLogin.qrPic.Source = myBitmapImage;
-                            }
-                            else
-                            {
-                                ucLogin.ShowWaiting(false);
-                                ucLogin.noNetPic.Visibility = Visibility.Visible;
-                                ucLogin.BtnReflesh.Visibility = Visibility.Visible;
-                                ucLogin.qrPic.Visibility = Visibility.Hidden;
-                                ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
-                                ucLogin.ErrorQrLable.Visibility = Visibility.Visible;
-                            }
-                        }));
-                    });
-                }
-                else if (wbBro.DocumentTitle.Contains("导航"))
-                {
-                    ucLogin.ShowWaiting(false);
-                    ucLogin.noNetPic.Visibility = Visibility.Visible;
-                    ucLogin.BtnReflesh.Visibility = Visibility.Visible;
-                    ucLogin.qrPic.Visibility = Visibility.Hidden;
-                    ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
-                    ucLogin.ErrorQrLable.Visibility = Visibility.Visible;
-                }
-                else
-                {
-                    ucLogin.ShowWaiting(false);
-                    var queryParts = wbBro.Url.Query.Split('=', '&');
-                    code = queryParts.Length > 1 ? queryParts[1] : "";
-                    if (!string.IsNullOrEmpty(code))
-                    {
-                        var server = new UserLoginServer();
-                        server.UserLogin(code);
-                        server.M_Action_GetLoginUser = (model =>
+                        html = wbBro.DocumentText;
+                        string imgPattern = @"<img.+?[\s\S]*?/>";
+                        MatchCollection matches = Regex.Matches(html, imgPattern);
+                        string imgTagStr = matches[0].Value;
+                        var xmlDoc = new XmlDocument();
+                        xmlDoc.LoadXml(imgTagStr);
+                        var imgUrl = xmlDoc.FirstChild.Attributes["src"].Value;//读取Xml文档element节点中的某个属性的值
+                        string str = "https://open.weixin.qq.com" + imgUrl;
+                        SourcesDownloadServer server = new SourcesDownloadServer();
+                        var imgFile = Path.Combine(Constant.designInkPath, Guid.NewGuid().ToString() + ".jpeg");
+                        server.DownloadFile(str, imgFile);
+                        server.M_Action_LoadComplete = (imgfile =>
                         {
                             Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                if (model != null)
+                                if (imgfile != "")
                                 {
-                                    DealLogin(model);
+                                    ucLogin.qrPic.Visibility = Visibility.Visible;
+                                    ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
+                                    ucLogin.ErrorQrLable.Visibility = Visibility.Collapsed;
+                                    ucLogin.noNetPic.Visibility = Visibility.Hidden;
+                                    ucLogin.BtnReflesh.Visibility = Visibility.Hidden;
+                                    ucLogin.ShowWaiting(false);
+                                    BitmapImage myBitmapImage = null;
+                                    BinaryReader br = new BinaryReader(File.Open(imgfile, FileMode.Open));
+                                    FileInfo fi = new FileInfo(imgfile);
+                                    Byte[] bs = br.ReadBytes((Int32)fi.Length);
+                                    br.Close();
+                                    myBitmapImage = new BitmapImage();
+                                    myBitmapImage.BeginInit();
+                                    myBitmapImage.StreamSource = new MemoryStream(bs);
+                                    myBitmapImage.EndInit();
+                                    ucLogin.qrPic.Source = myBitmapImage;
                                 }
                                 else
                                 {
@@ -682,7 +646,7 @@ namespace SolreVia
                             }));
                         });
                     }
-                    else
+                    else if (wbBro.DocumentTitle.Contains("导航"))
                     {
                         ucLogin.ShowWaiting(false);
                         ucLogin.noNetPic.Visibility = Visibility.Visible;
@@ -691,7 +655,49 @@ namespace SolreVia
                         ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
                         ucLogin.ErrorQrLable.Visibility = Visibility.Visible;
                     }
+                    else
+                    {
+                        ucLogin.ShowWaiting(false);
+                        var queryParts = wbBro.Url.Query.Split('=', '&');
+                        code = queryParts.Length > 1 ? queryParts[1] : "";
+                        if (!string.IsNullOrEmpty(code))
+                        {
+                            var server = new UserLoginServer();
+                            server.UserLogin(code);
+                            server.M_Action_GetLoginUser = (model =>
+                            {
+                                Dispatcher.BeginInvoke(new Action(() =>
+                                {
+                                    if (model != null)
+                                    {
+                                        DealLogin(model);
+                                    }
+                                    else
+                                    {
+                                        ucLogin.ShowWaiting(false);
+                                        ucLogin.noNetPic.Visibility = Visibility.Visible;
+                                        ucLogin.BtnReflesh.Visibility = Visibility.Visible;
+                                        ucLogin.qrPic.Visibility = Visibility.Hidden;
+                                        ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
+                                        ucLogin.ErrorQrLable.Visibility = Visibility.Visible;
+                                    }
+                                }));
+                            });
+                        }
+                        else
+                        {
+                            ucLogin.ShowWaiting(false);
+                            ucLogin.noNetPic.Visibility = Visibility.Visible;
+                            ucLogin.BtnReflesh.Visibility = Visibility.Visible;
+                            ucLogin.qrPic.Visibility = Visibility.Hidden;
+                            ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
+                            ucLogin.ErrorQrLable.Visibility = Visibility.Visible;
+                        }
+                    }
                 }
+            }
+            catch
+            {
             }
         }
     }

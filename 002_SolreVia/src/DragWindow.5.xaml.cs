@@ -32,50 +32,108 @@ namespace SolreVia
         #region
         private void webBrowser_ProgressChanged(object sender, System.Windows.Forms.WebBrowserProgressChangedEventArgs e)
         {
-            System.Windows.Forms.WebBrowser wb = (System.Windows.Forms.WebBrowser)sender;
-            wb.ScriptErrorsSuppressed = true;
-            if (((System.Windows.Forms.WebBrowser)sender).ReadyState == System.Windows.Forms.WebBrowserReadyState.Complete)
+            try
             {
-                if (wb != null)
+                System.Windows.Forms.WebBrowser wb = (System.Windows.Forms.WebBrowser)sender;
+                wb.ScriptErrorsSuppressed = true;
+                if (((System.Windows.Forms.WebBrowser)sender).ReadyState == System.Windows.Forms.WebBrowserReadyState.Complete)
                 {
-                    string strText = wb.DocumentText;
-                    if (wb.DocumentTitle == "微信登录")
+                    if (wb != null)
                     {
-                        strText = wb.DocumentText;
-                        string pattern = "<img.+?[\\s\\S]*?/>";
-                        MatchCollection matchs = Regex.Matches(strText, pattern);
-                        string imgstr = matchs[0].Value;
-                        XmlDocument dom = new XmlDocument();
-                        dom.LoadXml(imgstr);
-                        string src = dom.FirstChild.Attributes["src"].Value;
-                        string imgurl = "http://open.weixin.qq.com" + src;
-
-                        SourcesDownloadServer sourcesDownload = new SourcesDownloadServer();
-                        string imgPath = System.IO.Path.Combine(Constant.designInkPath, Guid.NewGuid().ToString() + ".jpeg");
-                        sourcesDownload.DownloadFile(imgurl, imgPath);
-                        sourcesDownload.M_Action_LoadComplete = new Action<string>((imgfile) =>
+                        string strText = wb.DocumentText;
+                        if (wb.DocumentTitle == "微信登录")
                         {
-                            this.Dispatcher.BeginInvoke(new Action(() =>
-                            {
-                                if (imgfile != "")
-                                {
-                                    ucLogin.qrPic.Visibility = Visibility.Visible;
-                                    ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
-                                    ucLogin.ErrorQrLable.Visibility = Visibility.Collapsed;
-                                    ucLogin.noNetPic.Visibility = Visibility.Hidden;
-                                    ucLogin.BtnReflesh.Visibility = Visibility.Hidden;
-                                    ucLogin.ShowWaiting(false);
+                            strText = wb.DocumentText;
+                            string pattern = "<img.+?[\\s\\S]*?/>";
+                            MatchCollection matchs = Regex.Matches(strText, pattern);
+                            string imgstr = matchs[0].Value;
+                            XmlDocument dom = new XmlDocument();
+                            dom.LoadXml(imgstr);
+                            string src = dom.FirstChild.Attributes["src"].Value;
+                            string imgurl = "https://open.weixin.qq.com" + src;
 
-                                    BitmapImage bitImg = null;
-                                    BinaryReader br = new BinaryReader(File.Open(imgfile, FileMode.Open));
-                                    FileInfo fi = new FileInfo(imgfile);
-                                    byte[] bImg = br.ReadBytes((int)fi.Length);
-                                    br.Close();
-                                    bitImg = new BitmapImage();
-                                    bitImg.BeginInit();
-                                    bitImg.StreamSource = new MemoryStream(bImg);
-                                    bitImg.EndInit();
-                                    ucLogin.qrPic.Source = bitImg;
+                            SourcesDownloadServer sourcesDownload = new SourcesDownloadServer();
+                            string imgPath = System.IO.Path.Combine(Constant.designInkPath, Guid.NewGuid().ToString() + ".jpeg");
+                            sourcesDownload.DownloadFile(imgurl, imgPath);
+                            sourcesDownload.M_Action_LoadComplete = new Action<string>((imgfile) =>
+                            {
+                                this.Dispatcher.BeginInvoke(new Action(() =>
+                                {
+                                    if (imgfile != "")
+                                    {
+                                        ucLogin.qrPic.Visibility = Visibility.Visible;
+                                        ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
+                                        ucLogin.ErrorQrLable.Visibility = Visibility.Collapsed;
+                                        ucLogin.noNetPic.Visibility = Visibility.Hidden;
+                                        ucLogin.BtnReflesh.Visibility = Visibility.Hidden;
+                                        ucLogin.ShowWaiting(false);
+
+                                        BitmapImage bitImg = null;
+                                        BinaryReader br = new BinaryReader(File.Open(imgfile, FileMode.Open));
+                                        FileInfo fi = new FileInfo(imgfile);
+                                        byte[] bImg = br.ReadBytes((int)fi.Length);
+                                        br.Close();
+                                        bitImg = new BitmapImage();
+                                        bitImg.BeginInit();
+                                        bitImg.StreamSource = new MemoryStream(bImg);
+                                        bitImg.EndInit();
+                                        ucLogin.qrPic.Source = bitImg;
+                                    }
+                                    else
+                                    {
+                                        ucLogin.ShowWaiting(false);
+                                        ucLogin.noNetPic.Visibility = Visibility.Visible;
+                                        ucLogin.BtnReflesh.Visibility = Visibility.Visible;
+                                        ucLogin.qrPic.Visibility = Visibility.Hidden;
+                                        ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
+                                        ucLogin.ErrorQrLable.Visibility = Visibility.Visible;
+
+                                    }
+                                }));
+                            });
+                        }
+                        else
+                        {
+                            if (wb.DocumentTitle.Contains("导航" ))
+                            {
+                                ucLogin.ShowWaiting(false);
+                                ucLogin.noNetPic.Visibility = Visibility.Visible;
+                                ucLogin.BtnReflesh.Visibility = Visibility.Visible;
+                                ucLogin.qrPic.Visibility = Visibility.Hidden;
+                                ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
+                                ucLogin.ErrorQrLable.Visibility = Visibility.Visible;
+                            }
+                            else
+                            {
+                                ucLogin.ShowWaiting(false);
+
+                                var queryParts = wb.Url.Query.Split(new char[] { '=', '&' });
+                                code = queryParts.Length > 1 ? queryParts[1] : "";
+                                if (!string.IsNullOrEmpty(code))
+                                {
+                                    UserLoginServer userLogin = new UserLoginServer();
+                                    userLogin.UserLogin(code);
+                                    userLogin.M_Action_GetLoginUser = new Action<WebCatUser>((model) =>
+                                    {
+
+                                        this.Dispatcher.BeginInvoke(new Action(() =>
+                                        {
+                                            if (model != null)
+                                            {
+                                                DealLogin(model);
+                                            }
+                                            else
+                                            {
+                                                ucLogin.ShowWaiting(false);
+                                                ucLogin.noNetPic.Visibility = Visibility.Visible;
+                                                ucLogin.BtnReflesh.Visibility = Visibility.Visible;
+                                                ucLogin.qrPic.Visibility = Visibility.Hidden;
+                                                ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
+                                                ucLogin.ErrorQrLable.Visibility = Visibility.Visible;
+                                            }
+                                        }));
+
+                                    });
                                 }
                                 else
                                 {
@@ -85,66 +143,15 @@ namespace SolreVia
                                     ucLogin.qrPic.Visibility = Visibility.Hidden;
                                     ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
                                     ucLogin.ErrorQrLable.Visibility = Visibility.Visible;
-
                                 }
-                            }));
-                        });
-                    }
-                    else
-                    {
-                        if (wb.DocumentTitle.Contains("导航" ))
-                        {
-                            ucLogin.ShowWaiting(false);
-                            ucLogin.noNetPic.Visibility = Visibility.Visible;
-                            ucLogin.BtnReflesh.Visibility = Visibility.Visible;
-                            ucLogin.qrPic.Visibility = Visibility.Hidden;
-                            ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
-                            ucLogin.ErrorQrLable.Visibility = Visibility.Visible;
-                        }
-                        else
-                        {
-                            ucLogin.ShowWaiting(false);
-
-                            code = wb.Url.Query.Split(new char[] { '=', '&' })[1];
-                            if (!string.IsNullOrEmpty(code))
-                            {
-                                UserLoginServer userLogin = new UserLoginServer();
-                                userLogin.UserLogin(code);
-                                userLogin.M_Action_GetLoginUser = new Action<WebCatUser>((model) =>
-                                {
-
-                                    this.Dispatcher.BeginInvoke(new Action(() =>
-                                    {
-                                        if (model != null)
-                                        {
-                                            DealLogin(model);
-                                        }
-                                        else
-                                        {
-                                            ucLogin.ShowWaiting(false);
-                                            ucLogin.noNetPic.Visibility = Visibility.Visible;
-                                            ucLogin.BtnReflesh.Visibility = Visibility.Visible;
-                                            ucLogin.qrPic.Visibility = Visibility.Hidden;
-                                            ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
-                                            ucLogin.ErrorQrLable.Visibility = Visibility.Visible;
-                                        }
-                                    }));
-
-                                });
                             }
-                            else
-                            {
-                                ucLogin.ShowWaiting(false);
-                                ucLogin.noNetPic.Visibility = Visibility.Visible;
-                                ucLogin.BtnReflesh.Visibility = Visibility.Visible;
-                                ucLogin.qrPic.Visibility = Visibility.Hidden;
-                                ucLogin.OKQrLable.Visibility = Visibility.Collapsed;
-                                ucLogin.ErrorQrLable.Visibility = Visibility.Visible;
-                            }
-                        }
                         
+                        }
                     }
                 }
+            }
+            catch
+            {
             }
         }
 
@@ -169,7 +176,7 @@ namespace SolreVia
                         XmlDocument dom = new XmlDocument();
                         dom.LoadXml(imgstr);
                         string src = dom.FirstChild.Attributes["src"].Value;
-                        string imgurl = "http://open.weixin.qq.com" + src;
+                        string imgurl = "https://open.weixin.qq.com" + src;
 
                         SourcesDownloadServer sourcesDownload = new SourcesDownloadServer();
                         string imgfile = System.IO.Path.Combine(Constant.designInkPath, System.Guid.NewGuid().ToString() + ".jpeg");

@@ -163,6 +163,7 @@ namespace SolreVia
             }
             catch (Exception e)
             {
+                throw;
             }
         }
 
@@ -492,7 +493,7 @@ namespace SolreVia
             isStylusUp = true;
             new System.Threading.Thread(() =>
             {
-                Constant.inkStatusClickCount++;
+                Interlocked.Increment(ref Constant.inkStatusClickCount);
             }).Start();
         }
         #endregion
@@ -808,7 +809,7 @@ namespace SolreVia
             {
                 desiredTop = DragCanvas.Height - BtnPPTTool.ActualHeight;
             }
-            Canvas.SetTop(BtnPPTTool, DragCanvas.Height - BtnPPTTool.ActualHeight);
+            Canvas.SetTop(BtnPPTTool, desiredTop);
         }
 
         //关闭工具栏

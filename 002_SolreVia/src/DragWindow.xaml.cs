@@ -621,11 +621,17 @@ namespace SolreVia
         {
             FileStream fs = null;
             ink.Strokes.Clear();
-            fs = new FileStream(fileName, FileMode.Open);
-            ink.Strokes = new StrokeCollection(fs);
-            if (fs != null)
+            try
             {
-                fs.Close();
+                fs = new FileStream(fileName, FileMode.Open);
+                ink.Strokes = new StrokeCollection(fs);
+            }
+            finally
+            {
+                if (fs != null)
+                {
+                    fs.Close();
+                }
             }
 
         }
@@ -636,11 +642,17 @@ namespace SolreVia
         public void SaveIsfFile(string fileName)
         {
             FileStream fs = null;
-            fs = File.Open(fileName, FileMode.Create);
-            ink.Strokes.Save(fs);
-            if (fs != null)
+            try
             {
-                fs.Close();
+                fs = File.Open(fileName, FileMode.Create);
+                ink.Strokes.Save(fs);
+            }
+            finally
+            {
+                if (fs != null)
+                {
+                    fs.Close();
+                }
             }
         }
 

@@ -36,6 +36,7 @@ namespace SolreVia
         private static extern bool UnregisterHotKey(IntPtr hWnd, int id);
 
         private static Hashtable KeyPair = new Hashtable();
+        private static ArrayList HookedHandles = new ArrayList();
 
         public HotKey(Window win, KeyFlags control, System.Windows.Input.Key key)
         {
@@ -47,7 +48,7 @@ namespace SolreVia
             var keysCojoverter = new KeysConverter();
             System.Windows.Forms.Keys keys = (System.Windows.Forms.Keys)keysCojoverter.ConvertFromString(vkey);
             Key = (uint)keys;
-            KeyId = (int)ControlKey + (int)Key * 10;
+            KeyId = (int)ControlKey + (int)Key * 16;
 
             if (KeyPair.ContainsKey(KeyId))
             {
@@ -60,12 +61,13 @@ namespace SolreVia
             }
 
 
-            if (KeyPair.Count == 0)
+            if (!HookedHandles.Contains(Handle))
             {
                 if (!InstallHotKeyHook(this))
                 {
                     throw new Exception("消息挂钩连接失败!");
                 }
+                HookedHandles.Add(Handle);
             }
 
             KeyPair.Add(KeyId, this);

@@ -122,8 +122,8 @@ namespace SolreVia
                 allItems.Add(model);
             }
 
-            ItemModels = allItems;
-            var maxCount = (itemCount/totalCount + 1)*totalCount;
+            ItemModels = allItems.ToList();
+            var maxCount = (itemCount + totalCount - 1)/totalCount*totalCount;
             for (int i = itemCount; i < maxCount; i++)
             {
                 var model = new ImageItemModel

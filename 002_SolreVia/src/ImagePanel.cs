@@ -32,7 +32,7 @@ namespace SolreVia
                 DoubleAnimation animationY = new DoubleAnimation()
                 {
                     To = (-VerticalOffset),
-                    Duration = TimeSpan.FromSeconds(13)
+                    Duration = TimeSpan.FromSeconds(0.13)
                 };
 
                 _transForm.BeginAnimation(TranslateTransform.YProperty, animationY);
@@ -41,7 +41,7 @@ namespace SolreVia
                 DoubleAnimation animationX = new DoubleAnimation()
                 {
                     To = (-HorizontalOffset),
-                    Duration = TimeSpan.FromSeconds(13)
+                    Duration = TimeSpan.FromSeconds(0.13)
                 };
 
                 _transForm.BeginAnimation(TranslateTransform.XProperty, animationX);

@@ -28,7 +28,7 @@ namespace SolreVia
         // 全选是否可用
         public static readonly DependencyProperty IsCheckAllEnableProperty =
             DependencyProperty.Register("IsCheckAllEnable", typeof(bool),
-              typeof(MyCloudDisk), new PropertyMetadata(null));
+              typeof(MyCloudDisk), new PropertyMetadata(false));
 
         public bool IsCheckAllEnable
         {
@@ -39,7 +39,7 @@ namespace SolreVia
         // 全选按钮
         public static readonly DependencyProperty IsCheckAllProperty =
             DependencyProperty.Register("IsCheckAll", typeof(bool),
-              typeof(MyCloudDisk), new PropertyMetadata(null));
+              typeof(MyCloudDisk), new PropertyMetadata(false));
 
         public bool IsCheckAll
         {
@@ -50,7 +50,7 @@ namespace SolreVia
         // 文件按名称排序
         public static readonly DependencyProperty IsFileNameSortProperty =
             DependencyProperty.Register("IsFileNameSort", typeof(bool),
-              typeof(MyCloudDisk), new PropertyMetadata(null));
+              typeof(MyCloudDisk), new PropertyMetadata(false));
 
         public bool IsFileNameSort
         {
@@ -61,7 +61,7 @@ namespace SolreVia
         // 文件按上传时间排序
         public static readonly DependencyProperty IsUploadTimeSortProperty =
             DependencyProperty.Register("IsUploadTimeSort", typeof(bool),
-              typeof(MyCloudDisk), new PropertyMetadata(null));
+              typeof(MyCloudDisk), new PropertyMetadata(false));
 
         public bool IsUploadTimeSort
         {
@@ -73,7 +73,7 @@ namespace SolreVia
         // 文件按大小排序
         public static readonly DependencyProperty IsFileSizeSortProperty =
             DependencyProperty.Register("IsFileSizeSort", typeof(bool),
-              typeof(MyCloudDisk), new PropertyMetadata(null));
+              typeof(MyCloudDisk), new PropertyMetadata(false));
 
         public bool IsFileSizeSort
         {
@@ -84,7 +84,7 @@ namespace SolreVia
         // 排序方向（0：升序，1：降序）
         public static readonly DependencyProperty SortStatusProperty =
             DependencyProperty.Register("sortStatus", typeof(int),
-              typeof(MyCloudDisk), new PropertyMetadata(null));
+              typeof(MyCloudDisk), new PropertyMetadata(0));
 
         public int sortStatus
         {
@@ -201,7 +201,7 @@ namespace SolreVia
 
         public static readonly DependencyProperty IsTaskLableVisibleProperty =
             DependencyProperty.Register("IsTaskLableVisible", typeof(bool),
-              typeof(MyCloudDisk), new PropertyMetadata(null));
+              typeof(MyCloudDisk), new PropertyMetadata(false));
 
         public MyCloudDisk()
         {
@@ -349,7 +349,7 @@ namespace SolreVia
                                     DialogSingleFileDownload.Visibility = Visibility.Hidden;
 
                                     //更新文件列表中文件打开的目录
-                                    if (CloudDiskFiles.First(i => i.id == currentOpenFileId) != null)
+                                    if (CloudDiskFiles.FirstOrDefault(i => i.id == currentOpenFileId) != null)
                                     {
                                         CloudDiskFiles.First(i => i.id == currentOpenFileId).FileDownLoadPath = filePath;
                                     }
@@ -407,7 +407,7 @@ namespace SolreVia
                 TaskItems.Clear();
                 if (TaskItems.Count == 0 && Constant.CurrentTaskList.Count > 0)
                 {
-                    foreach (var item in Constant.CurrentTaskList)
+                    foreach (var item in Constant.CurrentTaskList.ToList())
                     {
                         TaskItems.Add(item);
                     }
@@ -1074,7 +1074,10 @@ namespace SolreVia
 
                 if (System.Windows.MessageBox.Show(message, "提示", MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.OK)
                 {
-                    taskItem.Status = (int)TaskStatus.Delete;
+                    if (taskItem != null)
+                    {
+                        taskItem.Status = (int)TaskStatus.Delete;
+                    }
                     if (Constant.myDiskServer != null)
                     {
                         Constant.myDiskServer.DeleteOrCannelTaskItem(taskId);

@@ -9,10 +9,10 @@ namespace SolreVia
     public class OperateIniFile
     {
         [DllImport("kernel32")]
-        private static extern long WritePrivateProfileString(string section, string key,
+        private static extern int WritePrivateProfileString(string section, string key,
                                                              string val, string filePath);
         [DllImport("kernel32")]
-        private static extern long GetPrivateProfileString(string section, string key,
+        private static extern int GetPrivateProfileString(string section, string key,
                                                            string def, StringBuilder retVal,
                                                            int size, string filePath);
 

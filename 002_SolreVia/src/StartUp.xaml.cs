@@ -1321,6 +1321,7 @@ namespace SolreVia
                     Constant.CurrentLogJsonPath = string.Format("{0}\\ElleTia\\MicroLecturer\\SolreVia\\Log\\{1}", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Guid.NewGuid().ToString() + ".json");
                     Directory.CreateDirectory(Path.GetDirectoryName(Constant.CurrentLogJsonPath));
                     File.Create(Constant.CurrentLogJsonPath).Close();
+                    SerializeUserLogJsonFile(Constant.CurrentLogJsonPath);
                 }
                 else
                 {
@@ -1341,14 +1342,16 @@ namespace SolreVia
             UserLogJson myRef = null;
             try
             {
-                StreamReader sr = new StreamReader(jsonFilePath);
-                JsonSerializer serializer = new JsonSerializer();
-                serializer.Converters.Add(new JavaScriptDateTimeConverter());
-                serializer.NullValueHandling = NullValueHandling.Ignore;
-                JsonReader reader = new JsonTextReader(sr);
-                myRef = new UserLogJson();
-                myRef = serializer.Deserialize<UserLogJson>(reader);
-                sr.Close();
+                using (StreamReader sr = new StreamReader(jsonFilePath))
+                {
+                    JsonSerializer serializer = new JsonSerializer();
+                    serializer.Converters.Add(new JavaScriptDateTimeConverter());
+                    serializer.NullValueHandling = NullValueHandling.Ignore;
+                    JsonReader reader = new JsonTextReader(sr);
+                    myRef = new UserLogJson();
+                    myRef = serializer.Deserialize<UserLogJson>(reader);
+                    sr.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -1726,7 +1729,7 @@ namespace SolreVia
                                 string action = "comms/software/record/save";
                                 string postUrl = url + "/" + action + "?json=" + jsonStr + "";
                                 UserLogPostResult recodeModel = ServiceHelper.GetjsonModel<UserLogPostResult>(ServiceHelper.PostJson(postUrl));
-                                if (recodeModel.msg == "ok")
+                                if (recodeModel != null && recodeModel.msg == "ok")
                                 {
                                     File.Delete(jsonFile);
                                 }

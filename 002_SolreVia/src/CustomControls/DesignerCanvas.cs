@@ -475,6 +475,7 @@ namespace SolreVia.CustomControls
                                 System.Drawing.Image img = System.Drawing.Image.FromFile(path);
                                 int imgWidth = img.Width;
                                 int iimgHeight = img.Height;
+                                img.Dispose();
 
                                 if (iimgHeight > Constant.imgMaxHeight)
                                 {
@@ -506,9 +507,11 @@ namespace SolreVia.CustomControls
                                 int imgWidth = 720;
                                 int imgHeight = 480;
                                 Size videoSize = this.getVideoSize(path);
-
-                                imgWidth = Convert.ToInt32(videoSize.Width);
-                                imgHeight = Convert.ToInt32(videoSize.Height);
+                                if (videoSize != Size.Empty)
+                                {
+                                    imgWidth = Convert.ToInt32(videoSize.Width);
+                                    imgHeight = Convert.ToInt32(videoSize.Height);
+                                }
 
                                 if (imgHeight > 480)
                                 {
@@ -551,6 +554,7 @@ namespace SolreVia.CustomControls
                         System.Drawing.Image img = System.Drawing.Image.FromFile(imgfile);
                         imgWidth = img.Width;
                         iimgHeight = img.Height;
+                        img.Dispose();
 
                         if (iimgHeight > Constant.imgMaxHeight)
                         {

@@ -34,7 +34,7 @@ namespace SolreVia.PPTControlListener
                     try
                     {
                         Socket request = listener.AcceptSocket();
-                        var nws = new NetworkStream(request);
+                        var nws = new NetworkStream(request, true);
                         var sr = new StreamReader(nws);
                         var req = new HttpRequest(sr);
                         var res = ProcessRequest(req);

@@ -23,6 +23,7 @@ namespace SolreVia.Server
         {
             t1 = new Thread(() =>
                 {
+                    bool isCutPic = false;
                     try
                     {
                         #region 多线程--百度OCR识别
@@ -30,6 +31,7 @@ namespace SolreVia.Server
                         {
                             BaiduOCR baiduOCR = new BaiduOCR();
                             string jsonStr = baiduOCR.GeneralBasicDemo("file", picPath);
+                            isCutPic = true;
                             M_Action_CutPic(jsonStr);
                         }
                         #endregion
@@ -43,7 +45,10 @@ namespace SolreVia.Server
                     }
                     catch
                     {
-                        M_Action_CutPic("");
+                        if (!isCutPic)
+                        {
+                            M_Action_CutPic("");
+                        }
                     }
                 });
             t1.Start();

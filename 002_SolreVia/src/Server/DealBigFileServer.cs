@@ -56,7 +56,7 @@ namespace SolreVia.Server
         private bool CopyFile(string fromPath, string toPath, int eachReadLength)
         {
             using (var fromStream = new FileStream(fromPath, FileMode.Open, FileAccess.Read))
-            using (var toStream = new FileStream(toPath, FileMode.Append, FileAccess.Write))
+            using (var toStream = new FileStream(toPath, FileMode.Create, FileAccess.Write))
             {
                 int readCount = 0;
                 if (fromStream.Length > 7)

@@ -115,6 +115,7 @@ namespace SolreVia.Server
         {
             t1 = new Thread(new ThreadStart(() =>
             {
+                bool isCutPic = false;
                 try
                 {
                     var newSetting = new ImageResizer.ResizeSettings(string.Format("crop={0},{1},{2},{3}", rect.Left, rect.Top, rect.Right, rect.Bottom));
@@ -128,6 +129,7 @@ namespace SolreVia.Server
                     {
                         BaiduOCR ocr = new BaiduOCR();
                         string ocrResult = ocr.GeneralBasicDemo("file", newFilePath);
+                        isCutPic = true;
                         M_Action_CutPic(ocrResult);
                     }
                     #region 选字流量统计
@@ -140,7 +142,10 @@ namespace SolreVia.Server
                 }
                 catch
                 {
-                    M_Action_CutPic("");
+                    if (!isCutPic)
+                    {
+                        M_Action_CutPic("");
+                    }
                 }
             }));
             t1.Start();
@@ -654,9 +659,11 @@ namespace SolreVia.Server
                 {
                     //打开PPT
                     PowerPoint.Application wPPApp = (PowerPoint.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("91493441-5A91-11CF-8700-00AA0060263B")));
+                    oAppPt = (Microsoft.Office.Interop.PowerPoint.Application)wPPApp;
                     PowerPoint.Presentation wPPPre = wPPApp.Presentations.Open(pptFilePath, PowerPoint.MsoTriState.msoFalse, PowerPoint.MsoTriState.msoFalse, PowerPoint.MsoTriState.msoFalse);
+                    oPresentationPart = (Microsoft.Office.Interop.PowerPoint.Presentation)wPPPre;
                     PowerPoint.Slides wPSlides = wPPPre.Slides;//获取所有ppt页面
-                    PowerPoint.Slide sle = wPSlides[0];//处理某一页
+                    PowerPoint.Slide sle = wPSlides[1];//处理某一页
                     CustomLayout currentLayout = oPresentationPart.SlideMaster.CustomLayouts[PpSlideLayout.ppLayoutText];//获取页面布局
                     for (int i = 1; i < Count; i++)
                     {
@@ -670,8 +677,11 @@ namespace SolreVia.Server
                 }
                 catch
                 {
-                    //打开PPT
-                    PowerPoint.Application wPPApp = (PowerPoint.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("91493441-5A91-11CF-8700-00AA0060263B")));
+                    //关闭PPT
+                    if (oAppPt != null)
+                    {
+                        oAppPt.Quit();
+                    }
                 }
             }
             catch { }

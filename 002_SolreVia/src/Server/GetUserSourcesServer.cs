@@ -66,7 +66,7 @@ namespace SolreVia.Server
                                                      HttpWebRequest Request = null;
                                                      HttpWebResponse Response = null;
                                                      Stream responseStream = null;
-                                                     using (System.IO.FileStream fs = new FileStream(path, FileMode.Create))
+                                                     using (System.IO.FileStream fs = new FileStream(path + ".tmp", FileMode.Create))
                                                      {
                                                          long contentLength = 0;
                                                          try
@@ -121,7 +121,11 @@ namespace SolreVia.Server
                                                      }
                                                      if (!flag)
                                                      {
-                                                         File.Delete(path);
+                                                         File.Delete(path + ".tmp");
+                                                     }
+                                                     else
+                                                     {
+                                                         File.Move(path + ".tmp", path);
                                                      }
                                                  }
                                                  //更新下载资源状态
@@ -142,8 +146,10 @@ namespace SolreVia.Server
                                  M_Action_DealUserSourceResul(null);
                              }
                          }
-                         catch
-                         { }
+                         catch (Exception ex)
+                         {
+                             LogHelper.Info("获取用户资源出现错误:" + ex.Message);
+                         }
                      }
                      Thread.Sleep(2400);
                  }
@@ -208,7 +214,7 @@ namespace SolreVia.Server
 
         public void Start()
         {
-            if (t1 != null)
+            if (t1 != null && (t1.ThreadState & ThreadState.Unstarted) != 0)
             {
                 t1.Start();
             }

@@ -98,8 +98,7 @@ namespace SolreVia.Server
             if (!string.IsNullOrEmpty(picUrl))
             {
                 path = path + fileName;
-                Download(picUrl, path);
-                if (File.Exists(path))
+                if (Download(picUrl, path))
                 {
                     fileNewName = path;
                 }
@@ -203,7 +202,7 @@ namespace SolreVia.Server
 
         public void Start()
         {
-            if (t1 != null)
+            if (t1 != null && (t1.ThreadState & ThreadState.Unstarted) != 0)
             {
                 t1.Start();
             }

@@ -407,7 +407,7 @@ namespace SolreVia.Server
                     //如果可上传任务数大于等于任务列表可上传任务数量，将全部任务开始上传
                     //开始任务
                     int hasStart = 0;
-                    foreach (var task in Constant.CurrentTaskList)
+                    foreach (var task in Constant.CurrentTaskList.ToList())
                     {
                         if (task.Status == (int)TaskType.UploadWaiting)
                         {
@@ -425,7 +425,7 @@ namespace SolreVia.Server
                 {
                     //否则上传可上传任务数数量的文件
                     int hasStart = 0;
-                    foreach (var task in Constant.CurrentTaskList)
+                    foreach (var task in Constant.CurrentTaskList.ToList())
                     {
                         if (task.Status == (int)TaskType.UploadWaiting)
                         {
@@ -457,7 +457,7 @@ namespace SolreVia.Server
                     //如果可下载任务数大于等于任务列表可下载任务数量，将全部任务开始下载
                     //开始任务
                     int hasStart = 0;
-                    foreach (var task in Constant.CurrentTaskList)
+                    foreach (var task in Constant.CurrentTaskList.ToList())
                     {
                         if (task.Status == (int)TaskType.DowndLoadWaiting)
                         {
@@ -475,7 +475,7 @@ namespace SolreVia.Server
                 {
                     //否则下载可下载任务数数量的文件
                     int hasStart = 0;
-                    foreach (var task in Constant.CurrentTaskList)
+                    foreach (var task in Constant.CurrentTaskList.ToList())
                     {
                         if (task.Status == (int)TaskType.DowndLoadWaiting)
                         {
@@ -505,7 +505,7 @@ namespace SolreVia.Server
                 try
                 {
                     Thread.Sleep(4000);
-                    foreach (var task in Constant.CurrentTaskList)
+                    foreach (var task in Constant.CurrentTaskList.ToList())
                     {
                         if (task.Status != (int)TaskType.UploadComplete && task.Status != (int)TaskType.DowndLoadComplete)
                         {
@@ -538,7 +538,7 @@ namespace SolreVia.Server
                 try
                 {
                     Thread.Sleep(2000);
-                    foreach (var task in Constant.CurrentTaskList)
+                    foreach (var task in Constant.CurrentTaskList.ToList())
                     {
                         if (task.Status == (int)TaskType.UploadComplete || task.Status == (int)TaskType.DowndLoadComplete || task.Status == ((int)TaskType.UploadOK))
                         {
@@ -568,7 +568,7 @@ namespace SolreVia.Server
             {
                 try
                 {
-                    foreach (var task in Constant.CurrentTaskList)
+                    foreach (var task in Constant.CurrentTaskList.ToList())
                     {
                         if (task.Status == (int)TaskType.Uploading || task.Status == (int)TaskType.UploadWaiting)
                         {
@@ -599,7 +599,7 @@ namespace SolreVia.Server
                 try
                 {
                     //暂停所有进行中的任务
-                    foreach (var task in Constant.CurrentTaskList)
+                    foreach (var task in Constant.CurrentTaskList.ToList())
                     {
                         if (task.Status == (int)TaskType.Uploading || task.Status == (int)TaskType.UploadWaiting)
                         {
@@ -633,7 +633,7 @@ namespace SolreVia.Server
             {
                 try
                 {
-                    foreach (var task in Constant.CurrentTaskList)
+                    foreach (var task in Constant.CurrentTaskList.ToList())
                     {
                         if (!string.IsNullOrEmpty(task.UploadFilePath) && task.Status != (int)TaskType.UploadComplete && task.Status != (int)TaskType.UploadFileNoExist)
                         {
@@ -820,7 +820,7 @@ namespace SolreVia.Server
             Thread uploadThread = new Thread(new ThreadStart(() =>
             {
                 TaskItem taskItem = Constant.CurrentTaskList.Find(i => i.TaskID == taskId);
-                CloudDiskFileModel gridDataItem = Constant.CurrentCloudDiskFileList.Find(i => i.id == taskItem.TaskID);
+                CloudDiskFileModel gridDataItem = Constant.CurrentCloudDiskFileList.Find(i => i.id == taskId);
                 if (taskItem != null)
                 {
                     //处理上传任务
@@ -850,7 +850,11 @@ namespace SolreVia.Server
                             gridDataItem.PencentStr = "正在上传 " + gridDataItem.DataGridProgressValue + "%";
                         }
                         //2.保存文件信息到数据库
-                        PostSaveUploadInfo(taskItem);
+                        if (!PostSaveUploadInfo(taskItem))
+                        {
+                            SetTaskStatus(taskItem, TaskType.UploadCompleteMultipartError);
+                            return;
+                        }
                         taskItem.ProgressValue += 1;
                         taskItem.PencentStr = taskItem.ProgressValue.ToString() + "%";
 
@@ -1128,6 +1132,7 @@ namespace SolreVia.Server
             {
 
             }
+            using (fileToUpload)
             if (fileToUpload != null)
             {
                 if (taskItem.PartSize == 0)
@@ -1330,7 +1335,7 @@ namespace SolreVia.Server
         /// 上传成功之后保存文件信息到后台
         /// </summary>
         /// <param name="item"></param>
-        public void PostSaveUploadInfo(TaskItem item)
+        public bool PostSaveUploadInfo(TaskItem item)
         {
             try
             {
@@ -1374,10 +1379,13 @@ namespace SolreVia.Server
                 {
                     requestStream.Write(bytes, 0, bytes.Length);
                 }
+                httpWebRequest.GetResponse().Close();
+                return true;
             }
             catch (Exception ex)
             {
                 LogHelper.Info(ex.Message);
+                return false;
             }
 
         }
@@ -2034,7 +2042,7 @@ namespace SolreVia.Server
                     //添加服务器没有的任务项(正在上传的文件)
                     List<TaskItem> peTaskRemoveList = new List<TaskItem>();
 
-                    foreach (var task in Constant.CurrentTaskList)
+                    foreach (var task in Constant.CurrentTaskList.ToList())
                     {
                         if (Constant.CurrentCloudDiskFileList.Find(i => i.id == task.TaskID) == null && !string.IsNullOrEmpty(task.UploadFilePath))
                         {
@@ -2094,7 +2102,7 @@ namespace SolreVia.Server
                 {
                     //1秒以后继续执行任务
                     Thread.Sleep(1000);
-                    foreach (TaskItem task in Constant.CurrentTaskList)
+                    foreach (TaskItem task in Constant.CurrentTaskList.ToList())
                     {
                         if (!string.IsNullOrEmpty(task.UploadFilePath) && task.Status != (int)TaskType.UploadComplete && task.Status != (int)TaskType.UploadFileNoExist)
                         {
@@ -2182,14 +2190,22 @@ namespace SolreVia.Server
         {
             TaskItem returnModel = null;
 
-            System.IO.StreamReader file = System.IO.File.OpenText(jsonFilePath);
-            JsonSerializer serializer = new JsonSerializer();
-            serializer.Converters.Add(new JavaScriptDateTimeConverter());
-            serializer.NullValueHandling = NullValueHandling.Ignore;
-            JsonReader reader = new JsonTextReader(file);
-            returnModel = (TaskItem)serializer.Deserialize<TaskItem>(reader);
-            file.Close();
-            file.Dispose();
+            try
+            {
+                using (System.IO.StreamReader file = System.IO.File.OpenText(jsonFilePath))
+                {
+                    JsonSerializer serializer = new JsonSerializer();
+                    serializer.Converters.Add(new JavaScriptDateTimeConverter());
+                    serializer.NullValueHandling = NullValueHandling.Ignore;
+                    JsonReader reader = new JsonTextReader(file);
+                    returnModel = (TaskItem)serializer.Deserialize<TaskItem>(reader);
+                    file.Close();
+                    file.Dispose();
+                }
+            }
+            catch
+            {
+            }
 
             return returnModel;
         }

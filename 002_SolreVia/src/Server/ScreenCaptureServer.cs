@@ -79,6 +79,7 @@ namespace SolreVia.Server
             if (bitmap != null)
             {
                 bitmap.Save(path, imageFormat);
+                bitmap.Dispose();
             }
         }
         /// <summary>

@@ -84,7 +84,7 @@ namespace SolreVia.Server
         private Thread t1;
         /// <summary>
         /// Call once. Each call starts another endless thread and overwrites t1, and the loop only
-        /// ends through Stop.
+        /// ends through Stop or with the process, as the thread is a background one.
         /// </summary>
         public void TimerAction()
         {
@@ -103,6 +103,7 @@ namespace SolreVia.Server
                 }
             });
 
+            t1.IsBackground = true;
             t1.Start();
         }
 

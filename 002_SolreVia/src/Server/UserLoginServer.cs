@@ -164,8 +164,7 @@ namespace SolreVia.Server
             if (!string.IsNullOrEmpty(picUrl))
             {
                 path = path + fileName;
-                Download(picUrl, path);
-                if (File.Exists(path))
+                if (Download(picUrl, path))
                 {
                     fileNewName = path;
                 }
@@ -269,7 +268,7 @@ namespace SolreVia.Server
 
         public void Start()
         {
-            if (t1 != null)
+            if (t1 != null && (t1.ThreadState & ThreadState.Unstarted) != 0)
             {
                 t1.Start();
             }

@@ -61,7 +61,7 @@ namespace SolreVia.Server
 
         public void Start()
         {
-            if (t1 != null)
+            if (t1 != null && (t1.ThreadState & ThreadState.Unstarted) != 0)
             {
                 t1.Start();
             }

@@ -333,15 +333,20 @@ namespace SolreVia.UserControls
         {
          
             FileStream fs = null;
-            fs = File.Open(fileName, System.IO.FileMode.Create);
-
-            ExecuteOnUIThread(delegate
+            try
             {
-                ink.Strokes.Save(fs);
-            });
+                fs = File.Open(fileName, System.IO.FileMode.Create);
 
-            if (fs != null)
-                fs.Close();
+                ExecuteOnUIThread(delegate
+                {
+                    ink.Strokes.Save(fs);
+                });
+            }
+            finally
+            {
+                if (fs != null)
+                    fs.Close();
+            }
         }
        
         /// <summary>
@@ -354,10 +359,16 @@ namespace SolreVia.UserControls
             //清空面板
             ink.Strokes.Clear();
            
-            fs = new FileStream(fileName, FileMode.Open);
-            ink.Strokes = new StrokeCollection(fs);
-            if (fs != null)
-                fs.Close();
+            try
+            {
+                fs = new FileStream(fileName, FileMode.Open);
+                ink.Strokes = new StrokeCollection(fs);
+            }
+            finally
+            {
+                if (fs != null)
+                    fs.Close();
+            }
         }
 
         private void ExecuteOnUIThread(System.Action action)

@@ -1320,13 +1320,8 @@ namespace SolreVia
                 {
                     Constant.CurrentLogJsonPath = string.Format("{0}\\ElleTia\\MicroLecturer\\SolreVia\\Log\\{1}", Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Guid.NewGuid().ToString() + ".json");
                     Directory.CreateDirectory(Path.GetDirectoryName(Constant.CurrentLogJsonPath));
-                    File.Create(Constant.CurrentLogJsonPath).Close();
-                    SerializeUserLogJsonFile(Constant.CurrentLogJsonPath);
                 }
-                else
-                {
-                    SerializeUserLogJsonFile(Constant.CurrentLogJsonPath);
-                }
+                SerializeUserLogJsonFile(Constant.CurrentLogJsonPath);
             }
             catch
             {

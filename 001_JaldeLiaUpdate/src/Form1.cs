@@ -101,7 +101,7 @@ namespace JaldeLia.Update
                             else
                             {
                                 LocalSettings.UpdateVersion = updateInfo.VersionInfo;
-                                this.BeginInvoke(new Action<UpdateInfo>(Target), updateInfo);
+                                this.BeginInvoke(new Action<UpdateInfo>(ShowNewVersion), updateInfo);
                             }
                         }
                         else
@@ -133,7 +133,7 @@ namespace JaldeLia.Update
         /// 显示模式对话框
         /// </summary>
         /// <param name="updateInfo"></param>
-        private void Target(UpdateInfo updateInfo)
+        private void ShowNewVersion(UpdateInfo updateInfo)
         {
             ShowVersionForm(updateInfo);
         }
@@ -192,10 +192,10 @@ namespace JaldeLia.Update
 
         private void ShowVersionIsNewStatus(string text)
         {
-            this.BeginInvoke(new Action<string>(Target), text);
+            this.BeginInvoke(new Action<string>(ShowVersionIsNewHint), text);
         }
 
-        private void Target(string text)
+        private void ShowVersionIsNewHint(string text)
         {
             if (LocalSettings.IsAutoUpdate)
             {

@@ -139,11 +139,7 @@ namespace JaldeLia.Update
 
                 if (!string.IsNullOrEmpty(downStr))
                 {
-                    UpdateInfo updateInfo = null;
-
-                    updateInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<UpdateInfo>(downStr);
-
-                    return updateInfo;
+                    return Newtonsoft.Json.JsonConvert.DeserializeObject<UpdateInfo>(downStr);
                 }
 
                 return null;

@@ -94,7 +94,7 @@ namespace JaldeLia.Update.Common.Download
             {
                 List<IPEndPoint> IPs = new List<IPEndPoint>();
 
-                IPAddress ipAddress = IPAddress.Parse("192.168.0.1");
+                IPAddress ipAddress;
                 bool isIP = IPAddress.TryParse(this.ipaddress, out ipAddress);
                 if (!isIP)
                 {

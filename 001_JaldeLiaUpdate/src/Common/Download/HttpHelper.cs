@@ -33,10 +33,10 @@ namespace JaldeLia.Update.Common.Download
                 /*
                  * ejoson: {"code":"SVR_ERROR_FILE","desc":"文件不存在"}
                  */
-                JObject result1 = JObject.Parse(result);
-                if (result1 != null)
+                JObject resultJson = JObject.Parse(result);
+                if (resultJson != null)
                 {
-                    JToken data = result1["code"];
+                    JToken data = resultJson["code"];
                     if (data != null)
                     {
                         result = string.Empty;
@@ -106,9 +106,7 @@ namespace JaldeLia.Update.Common.Download
         {
             var size = "";
 
-            long byteSize = 0;
-
-            byteSize = fileSize;
+            long byteSize = fileSize;
 
             if (byteSize < 1024d)
             {

@@ -143,13 +143,12 @@ namespace SolreVia
                         {
                             Constant.notifyIcon.Icon = new System.Drawing.Icon(streamInfo.Stream);
                         }
-                        string ss = string.Empty;
-                        ss = "未检测到微讲师硬件";
-                        Constant.notifyIcon.ToolTipText = ss;
+                        string tipMsg = "未检测到微讲师硬件";
+                        Constant.notifyIcon.ToolTipText = tipMsg;
                         if (!Constant.pptIsFullScreen)
                         {
                             UserBalloon balloon = new UserBalloon();
-                            balloon.SetBalloonConnect(false, ss,
+                            balloon.SetBalloonConnect(false, tipMsg,
                             "微讲师板书暂时无法使用");
                         }
                     }

@@ -45,8 +45,8 @@ namespace SolreVia
             ControlKey = (uint)control;
             System.Windows.Input.KeyConverter kc = new System.Windows.Input.KeyConverter();
             string vkey = kc.ConvertToString(key);
-            var keysCojoverter = new KeysConverter();
-            System.Windows.Forms.Keys keys = (System.Windows.Forms.Keys)keysCojoverter.ConvertFromString(vkey);
+            var keysConverter = new KeysConverter();
+            System.Windows.Forms.Keys keys = (System.Windows.Forms.Keys)keysConverter.ConvertFromString(vkey);
             Key = (uint)keys;
             KeyId = (int)ControlKey + (int)Key * 16;
 

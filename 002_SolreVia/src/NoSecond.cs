@@ -9,7 +9,7 @@ namespace SolreVia
     public class NoSecond
     {
         private static string _IntPtrData = AppDomain.CurrentDomain.BaseDirectory + "/XML/Data.xml";
-        public const int NoSecond_DATA = 0x4A;
+        public const int WM_COPYDATA = 0x4A;
         [DllImport("User32.dll")] private static extern int SendMessage(IntPtr hWnd, int Msg, int wParam, ref CopyDataStruct lParam); 
 
         public static void SendMessage(IntPtr thisIntPtr)
@@ -21,8 +21,8 @@ namespace SolreVia
                 cds.dwData = IntPtr.Zero;
                 cds.lpData = "0123";
                 cds.cbData = 4;
-                int i = 0;
-                SendMessage((thisIntPtr.ToInt32() == 0) ? ptr : thisIntPtr, NoSecond_DATA, i, ref cds);
+                int wParam = 0;
+                SendMessage((thisIntPtr.ToInt32() == 0) ? ptr : thisIntPtr, WM_COPYDATA, wParam, ref cds);
             }
         }
 

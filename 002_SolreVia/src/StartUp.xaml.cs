@@ -864,8 +864,7 @@ namespace SolreVia
                         {
                             Constant.notifyIcon.Icon = new System.Drawing.Icon(StreamResourceInfo.Stream);
                         }
-                        string tipMsg = string.Empty;
-                        tipMsg = "未检测到微讲师硬件";
+                        string tipMsg = "未检测到微讲师硬件";
                         Constant.notifyIcon.ToolTipText = tipMsg;
                         if (!Constant.pptIsFullScreen || !Constant.isRunByApp)
                         {

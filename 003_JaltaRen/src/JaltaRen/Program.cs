@@ -91,8 +91,6 @@ namespace JaltaRen
             }
         }
 
-        static ThreadStart s;
-
         private static void PPTCheckThread()
         {
             try
@@ -227,10 +225,10 @@ namespace JaltaRen
                 cds.lpData = strMsg;
                 // The length includes the terminating null: the message "0" gives 1 byte + 1 = 2.
                 cds.cbData = System.Text.Encoding.Default.GetBytes(strMsg).Length + 1;
-                int ins=0;
+                int wParam = 0;
                 // SendMessage blocks until the target window has handled WM_COPYDATA, so a slow
                 // receiver holds up the polling thread.
-                SendMessage(ptr, WM_COPYDATA, ins, ref cds);
+                SendMessage(ptr, WM_COPYDATA, wParam, ref cds);
             }
         }
 

@@ -26,7 +26,7 @@ namespace JaltaRen
         [DllImport("user32.dll", EntryPoint="ShowWindow")]
         public static extern int ShowWindow(IntPtr hwnd, int nCmdShow);
 
-        Thread t1;
+        Thread saveThread;
 
         public const int WM_COPYDATA = 0x004A;
         public struct CopyDataStruct
@@ -43,7 +43,7 @@ namespace JaltaRen
         /// </summary>
         public void SaveBoardContent(string saveFolder, string pictureFolder, int Count, string fileName)
         {
-            t1 = new Thread(delegate()
+            saveThread = new Thread(delegate()
                 {
                     try
                     {
@@ -56,7 +56,7 @@ namespace JaltaRen
                     catch
                     {}
                 });
-            t1.Start();
+            saveThread.Start();
         }
 
 
@@ -83,13 +83,11 @@ namespace JaltaRen
                         string dataString = "image/png";
                         foreach (string fileImage in imgFilenames)
                         {
-                            PresentationPart presentationPart1 = presentationDocument.PresentationPart;
+                            PresentationPart presentationPart = presentationDocument.PresentationPart;
 
-                            String picturePath1 = string.Empty;
+                            Slide slide = new InsertImage().InsertSlide(presentationPart, "");
 
-                            Slide slide = new InsertImage().InsertSlide(presentationPart1, "");
-
-                            picturePath1 = new InsertImage().InsertImageInLastSlide(slide, fileImage, dataString);
+                            new InsertImage().InsertImageInLastSlide(slide, fileImage, dataString);
 
                             slide.Save();
                             System.Threading.Thread.Sleep(100);
